@@ -1,0 +1,205 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Diagnostics;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+
+using ExcelAddin.Rest.Entity;
+
+using DaltaLia.Helper;
+using Microsoft.Office.Interop.Excel;
+using DalleBex;
+using DaltaLia.Database.Utils;
+
+namespace DaltaLia.UI.Control
+{
+    /// <summary>
+    /// Interaction logic for SendBasicControl.xaml
+    /// </summary>
+    public partial class SendBasicControl : UserControl, System.ComponentModel.INotifyPropertyChanged
+    {       
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged; 
+
+        Range targetRange = null;
+        private string targetRangeStr = "Unspecified";
+        public SendBasicControl()
+        {           
+            InitializeComponent();
+
+            // no deliver at by default
+            deliverAt.IsEnabled = false;
+        }
+          
+        /// <summary>
+        /// Call after the add-in is available; with no helper, neither the listener nor the initial
+        /// range is set.
+        /// </summary>
+        public void initiateService()
+        {
+            // load the listener
+            loadListener();
+
+            // set the active range
+            if (ExcelHelper!=null) AddressRange = ExcelHelper.ActiveRangeAsString;
+        }
+
+        public ObservableCollection<Msisdn> MsisdnList
+        {
+            get
+            {
+                // load from webservice if not yet done so
+                if (!P1QueryHelper.CurrentInstance.HasMsisdns)
+                {
+                    P1QueryHelper.CurrentInstance.FetchMsisdns();
+                }
+                return P1QueryHelper.CurrentInstance.MsisdnCollection;
+                
+            }
+        }
+
+        public int MsisdnSelectedIndex
+        {
+            get
+            {
+                return fromCB.SelectedIndex;
+            }
+        }
+
+        public Msisdn MsisdnSelected
+        {
+            get
+            {
+                // Throws when nothing is picked, since SelectedIndex is then -1.
+                return MsisdnList[MsisdnSelectedIndex];
+            }           
+        }
+
+        public String AddressRange
+        {
+            get
+            {
+                 return targetRangeStr;
+            }
+            set
+            {
+                targetRangeStr = value;
+                // CallerMemberName supplies "AddressRange", so the read-only To box refreshes.
+                RaisePropertyChanged();
+            }
+        }
+
+        public DalleBex.P1AddinModule P1Addin
+        {
+            get
+            {
+                return DalleBex.P1AddinModule.CurrentInstance;
+            }
+        }
+
+        public String MessageText
+        {
+            get; set;
+        }    
+
+        public P1ExcelHelper ExcelHelper
+        {
+            get
+            {
+                if (P1Addin != null)
+                    return P1Addin.ExcelHelper;
+                else return null;
+            }
+        }
+
+        private void OnCellSelection(Range Target)
+        {
+            setRange(Target);
+        }
+
+        private void setRange(Range Target)
+        {
+            targetRange = Target;
+            // Absolute A1 address, for example "$A$1:$A$10", which becomes "A1:A10" after the
+            // dollar signs are removed.
+            string newRange = Target.get_Address(Type.Missing, Type.Missing,
+                Microsoft.Office.Interop.Excel.XlReferenceStyle.xlA1);
+            newRange = newRange.Replace("$", "");
+            AddressRange = newRange;
+        }
+
+        private void loadListener()
+        {
+            // unload
+            if (ExcelHelper != null)
+            {           
+                // always reload the target listener
+                ExcelHelper.removeSelectionChangeListener(OnCellSelection);
+                ExcelHelper.addSelectionChangeListener(OnCellSelection);
+            }
+        }
+        
+        public void onUnloaded()
+        {
+            // unload range listener, interferes with internal excel paste
+            {
+                try
+                {
+                    // Throws when ExcelHelper is null; the catch only logs it.
+                    ExcelHelper.removeSelectionChangeListener(OnCellSelection);
+                }
+                catch (Exception ex)
+                {
+                    // no parent window IE;
+                    if (ex.InnerException != null)
+                    {
+                        Debug.WriteLine("onUnloaded. Inner Error number:" + ex.InnerException.Message);
+                        Debug.WriteLine("onUnloaded, InnergetInstance. Exception:" + ex.InnerException.StackTrace);
+                    }
+                    else
+                        Debug.WriteLine("onUnloaded. Error:" + ex.ToString());
+                }
+            }
+        }
+
+        protected void RaisePropertyChanged([CallerMemberName] string caller = "")
+        {
+            if (PropertyChanged != null)
+            {                
+                PropertyChanged(this,new System.ComponentModel.PropertyChangedEventArgs(caller));
+            }
+        }
+
+        private void onUnloaded(Object sender, RoutedEventArgs e)
+        {
+            onUnloaded();
+        }
+
+        private bool deliverAtChecked = false;
+        public bool isDeliverAtChecked
+        {
+            get
+            {
+                return deliverAtChecked;
+            }
+            set
+            {
+                // Keeps the picker's enabled state in step with the flag; the picker value is kept
+                // either way.
+                deliverAt.IsEnabled = value;
+                deliverAtChecked = value;
+            }
+        }
+        // UI
+        private void onDeliverAtUnChecked(Object sender, RoutedEventArgs e)
+        {
+            isDeliverAtChecked = false;
+        }
+
+        private void onDeliverAtChecked(Object sender, RoutedEventArgs e)
+        {
+            isDeliverAtChecked = true;
+        }
+    }
+}
