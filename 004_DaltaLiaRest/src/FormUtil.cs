@@ -10,11 +10,17 @@ namespace DaltaLia.Rest
     public class FORMUtil
     {
 
+        public String toFORM(Object p1Data)
+        {
+            return toFORM(p1Data, true);
+        }
+
         /// <summary>
         /// Builds a query string from DataMember-named properties declared on the type itself, not
-        /// inherited ones. Values are trimmed and escaped, and empty values are skipped.
+        /// inherited ones. Values are trimmed and escaped, and empty values are skipped. Without
+        /// the prefix it is a form body, which must not start with '?'.
         /// </summary>
-        public String toFORM(Object p1Data)
+        public String toFORM(Object p1Data, bool prefixed)
         {
 
 
@@ -45,12 +51,12 @@ namespace DaltaLia.Rest
 
                     if (pn != null && val != null && val.Trim().Length > 0)
                     {
-                        // The first pair is prefixed with '?' and later pairs with '&'.
+                        // The first pair is prefixed with '?' when asked, and later pairs with '&'.
                         if (sb.Length > 1)
                         {
                             sb.Append("&");
                         }
-                        else
+                        else if (prefixed)
                         {
                             sb.Append("?");
                         }

@@ -107,7 +107,7 @@ namespace Drarodor.Rest
                 json += "]}";
             }
 
-            object o = RalsaLiaUtils.JSON.toObject(typeof(P1Msisdns), new MemoryStream(Encoding.Unicode.GetBytes(json)));
+            object o = RestUtils.JSON.toObject(typeof(P1Msisdns), new MemoryStream(Encoding.Unicode.GetBytes(json)));
             P1Msisdns msisdns = o as P1Msisdns;
 
             return msisdns;
@@ -145,7 +145,7 @@ namespace Drarodor.Rest
                 json += "]}";
             }
 
-            object o = RalsaLiaUtils.JSON.toObject(typeof(P1Templates), new MemoryStream(Encoding.Unicode.GetBytes(json)));
+            object o = RestUtils.JSON.toObject(typeof(P1Templates), new MemoryStream(Encoding.Unicode.GetBytes(json)));
             P1Templates dbTemplates = o as P1Templates;
             return dbTemplates;
         }
@@ -200,7 +200,7 @@ namespace Drarodor.Rest
                 request.AddParameter("password", Password, ParameterType.QueryString);
                 request.AddParameter("ts", DateTime.Now.Ticks, ParameterType.QueryString);
 
-                string str = RalsaLiaUtils.FORM.toFORM(dataTemplate, false);
+                string str = RestUtils.FORM.toFORM(dataTemplate, false);
                 request.AddParameter("application/x-www-form-urlencoded", str, ParameterType.RequestBody);
 
                 IRestResponse<RestIDStatus> response = client.Execute<RestIDStatus>(request);
@@ -252,7 +252,7 @@ namespace Drarodor.Rest
                 request.AddParameter("password", Password, ParameterType.QueryString);
                 request.AddParameter("row_id", dbTemplate.id, ParameterType.UrlSegment);
 
-                string str = RalsaLiaUtils.FORM.toFORM(dbTemplate, false);
+                string str = RestUtils.FORM.toFORM(dbTemplate, false);
                 request.AddParameter("application/x-www-form-urlencoded", str, ParameterType.RequestBody);
 
                 IRestResponse<RestIDStatus> response = client.Execute<RestIDStatus>(request);

@@ -1,5 +1,5 @@
+using P1Commons;
 using ExcelAddin.Commons;
-using ExcelAddin.Controllers;
 using ExcelAddin.Rest.Entity;
 using log4net;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -7,16 +7,12 @@ using DalleBex.Helper;
 using DaltaLia.Commons;
 using DaltaLia.Database.Entity;
 using DaltaLia.Database.Utils;
-using DaltaLia.Enums;
 using Drarodor.Rest;
-using P1ConnectCommons;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using P1ConnectCommons.Rest;
-using DaltaLia.Utils;
 using DaltaLia.Rest;
 
 namespace DalleBex.Utils
@@ -48,7 +44,7 @@ namespace DalleBex.Utils
             {
                 if (log == null)
                 {
-                    log = LoggerHelper.Create(MethodBase.GetCurrentMethod().DeclaringType.Name);
+                    log = LogHelper.Create(MethodBase.GetCurrentMethod().DeclaringType.Name);
                 }
 
                 return log;

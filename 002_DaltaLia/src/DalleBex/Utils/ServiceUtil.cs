@@ -1,14 +1,11 @@
+using P1Commons;
 using ExcelAddin.Commons;
 using log4net;
 using DalleBex;
 using DalleBex.Utils;
-using P1ConnectCommons;
-using P1ConnectCommons.Commons;
 using DaltaLia.Database.Entity;
 using DaltaLia.Database.Utils;
-using DaltaLia.Enums;
 using DaltaLia.Rest;
-using DaltaLia.Utils;
 using Drarodor.Rest;
 using System;
 using System.Net;
@@ -23,7 +20,7 @@ namespace DalleBex.Utils
     public class ServiceUtil : DBAccountUtil
     {
         private ILog log;
-        private LoggerHelper loggerHelper = null;
+        private LogHelper loggerHelper = null;
         public RalsaLiaClient restClient;
         public RalsaLiaClientAsynch restClientAsynch;
 
@@ -189,7 +186,7 @@ namespace DalleBex.Utils
         /// <summary>
         /// The clients are reset so that the next request uses the new account.
         /// </summary>
-        protected virtual void setActiveAccount(P1Account account)
+        protected override void setActiveAccount(P1Account account)
         {
             base.setActiveAccount(account);
             ResetConnectionURL();
@@ -320,11 +317,11 @@ namespace DalleBex.Utils
         {
             if (this.loggerHelper == null)
             {
-                this.loggerHelper = new LoggerHelper();
+                this.loggerHelper = new LogHelper();
             }
 
             // The helper is created once, but the logger is recreated on every call.
-            this.log = LoggerHelper.Create(MethodBase.GetCurrentMethod().DeclaringType.Name);
+            this.log = LogHelper.Create(MethodBase.GetCurrentMethod().DeclaringType.Name);
         }
 
         public ILog Log

@@ -1,9 +1,7 @@
+using P1Commons;
 using ExcelAddin.Commons;
-using ExcelAddin.Database.Search;
-using ExcelAddin.Database.Util;
 using ExcelAddin.Rest.Entity;
 using log4net;
-using DalleBex.Database.Entity;
 using DalleBex.Helper;
 using DalleBex.Utils;
 using DaltaLia.Commons;
@@ -38,7 +36,7 @@ namespace DaltaLia.Database.Utils
                 if (log == null)
                 {
                     // Created on first use and named after this class.
-                    log = LoggerHelper.Create(MethodInfo.GetCurrentMethod().DeclaringType.Name);
+                    log = LogHelper.Create(MethodInfo.GetCurrentMethod().DeclaringType.Name);
                 }
                 return log;
             }

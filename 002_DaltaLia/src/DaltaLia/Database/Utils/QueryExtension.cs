@@ -29,7 +29,7 @@ namespace DaltaLia.Database.Utils
 
             if (context == null)
                 throw new ArgumentException("Paramter cannot be null", "context");
-            return ((IObjectContextAdapter)context).ObjectContext.CreateObjectSet<TEntity>().Provider.CreateQuery(query.Expression) as ObjectQuery;
+            return ((IQueryable)((IObjectContextAdapter)context).ObjectContext.CreateObjectSet<TEntity>()).Provider.CreateQuery(query.Expression) as ObjectQuery;
         }
 
         /// <summary>

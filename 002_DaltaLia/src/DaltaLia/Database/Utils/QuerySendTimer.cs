@@ -105,11 +105,11 @@ namespace DaltaLia.Database.Utils
             Dictionary<String, BasicMessageBatch> messageMap = new Dictionary<string, BasicMessageBatch>();
             foreach (P1MessageView message in messages)
             {
-                // From, LocalTransactionID and the account credentials are taken from the first
-                // message in the list for every request.
+                // From and LocalTransactionID are taken from the message that starts each group,
+                // and the credentials from the active account.
                 BasicMessageBatch messageListHolder = null;
                 P1BasicMessage basicMessage = null;
-                P1MessageView basic = messages[0];
+                P1MessageView basic = message;
                 basicMessage = new P1BasicMessage();
                 basicMessage.From = basic.sender_addr;
                 basicMessage.LocalTransactionID = basic.local_transaction_id;

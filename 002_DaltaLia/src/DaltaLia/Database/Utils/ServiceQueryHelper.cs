@@ -1,11 +1,7 @@
 using ExcelAddin.Commons;
-using ExcelAddin.Exceptions;
 using ExcelAddin.Rest.Entity;
-using DalleBex.Database;
-using DalleBex.Database.Entity;
 using DalleBex.Utils;
 using DaltaLia.Database.Entity;
-using DaltaLia.Database.Search;
 using DaltaLia.Database.Utils;
 using Drarodor.Rest.Entity;
 using System;
@@ -34,7 +30,7 @@ namespace DaltaLia.Database.Utils
         // it does get complicated down the road if it gets refreshed..
         protected ObservableCollection<Template> templateCollection = new MTObservableCollection<Template>();
 
-        protected ObservableCollection<Drarodor.Rest.Entity.Msisdn> msisdnCollection = new MTObservableCollection<Msisdn>();
+        protected ObservableCollection<Drarodor.Rest.Entity.Msisdn> msisdnCollection = new MTObservableCollection<Drarodor.Rest.Entity.Msisdn>();
 
         /// <summary>
         /// Singleton

@@ -3,7 +3,6 @@ using DalleBex;
 using DalleBex.Utils;
 using DaltaLia.Helper;
 using Drarodor.Rest.Entity;
-using P1Connect.Commons;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -275,6 +275,11 @@ namespace DaltaLia.UI.Control
             {
                 (this.ParentWindow as TemplateFormWPF1).TemplateViewMode = TemplateFormWPF1.DisplayMode.Apply;
             }
+            if (this.ParentWindow is TemplateForm)
+            {
+                TemplateForm templateForm = this.ParentWindow as TemplateForm;
+                templateForm.TemplateViewMode = TemplateForm.DisplayMode.Apply;
+            }
         }
         
         public void saveTemplate(string templateName)

@@ -1,5 +1,4 @@
 using DalleBex;
-using DalleBex.Consts;
 using DalleBex.Utils;
 using DaltaLia.UI.ExcelForm;
 using System;

@@ -1,4 +1,3 @@
-using DalleBex.Transport;
 using DalleBex.Utils;
 using DaltaLia.Helper;
 using DaltaLia.UI.Control;

@@ -1,6 +1,6 @@
+using P1Commons;
 using DaltaLia.Database.Entity;
 using ExcelAddin.Commons;
-using ExcelAddin.Rest.Core;
 using log4net;
 using System;
 using System.Reflection;
@@ -10,6 +10,7 @@ using ExcelAddin.Rest.Entity;
 using DaltaLia.Commons;
 using DaltaLia.UI.Control;
 using DaltaLia.Database.Utils;
+using DalleBex.Utils;
 
 namespace DaltaLia.UI.ExcelForm
 {
@@ -33,7 +34,7 @@ namespace DaltaLia.UI.ExcelForm
             get
             {
                 if (this.log == null)
-                    this.log = LoggerHelper.Create(MethodInfo.GetCurrentMethod().DeclaringType.Name);
+                    this.log = LogHelper.Create(MethodInfo.GetCurrentMethod().DeclaringType.Name);
                 return this.log;
             }
         }

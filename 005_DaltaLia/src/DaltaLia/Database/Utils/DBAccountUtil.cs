@@ -1,3 +1,4 @@
+using P1Commons;
 using log4net;
 using ExcelAddin.Commons;
 using DaltaLia.Database.Entity;
@@ -12,7 +13,7 @@ namespace DaltaLia.Database.Utils
         protected P1Account _activeAccountX;
 
         private ILog log = LogManager.GetLogger(typeof(DBAccountUtil));
-        private LoggerHelper loggerHelper = new LoggerHelper();
+        private LogHelper loggerHelper = new LogHelper();
 
         protected static DBAccountUtil accountUtil;
 

@@ -1,0 +1,196 @@
+// Part of the messaging gateway stand-in (see Program.cs): the accounts it serves and what it
+// has accepted, read from the data file (gateway-data.json) and then kept in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace Gateway
+{
+    public class GatewayMsisdn
+    {
+        public string Msisdn { get; set; }
+        public string Keyword { get; set; }
+    }
+
+    public class GatewayTemplate
+    {
+        public int Id { get; set; }
+        public string Description { get; set; }
+        public string Text { get; set; }
+
+        public GatewayTemplate Copy()
+        {
+            return new GatewayTemplate { Id = Id, Description = Description, Text = Text };
+        }
+    }
+
+    /// <summary>
+    /// One contact: its row id and its fields (name and value) in the order they are sent.
+    /// </summary>
+    public class GatewayContact
+    {
+        public GatewayContact()
+        {
+            Fields = new List<KeyValuePair<string, string>>();
+        }
+
+        public int RowID { get; set; }
+        public List<KeyValuePair<string, string>> Fields { get; set; }
+    }
+
+    public class GatewayAccount
+    {
+        public GatewayAccount()
+        {
+            Msisdns = new List<GatewayMsisdn>();
+            Templates = new List<GatewayTemplate>();
+            Contacts = new List<GatewayContact>();
+            ContactFolder = "Contacts";
+            GroupID = 1;
+        }
+
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        /// <summary>
+        /// The gateway's id of the account, sent as "accountID" on login.
+        /// </summary>
+        public string AccountID { get; set; }
+        public List<GatewayMsisdn> Msisdns { get; set; }
+        public List<GatewayTemplate> Templates { get; set; }
+        /// <summary>
+        /// Name and id of the contact folder that /contact/folder pages through.
+        /// </summary>
+        public string ContactFolder { get; set; }
+        public int GroupID { get; set; }
+        public List<GatewayContact> Contacts { get; set; }
+    }
+
+    /// <summary>
+    /// The state of accounts at start. The data file is JSON:
+    /// {"users":[{"username","password","accountID","msisdns":[{"msisdn","keyword"}],
+    /// "templates":[{"id","description","text"}],"contactFolder","groupID",
+    /// "contacts":[{"displayname":"…","phone1":"…","email":"…"}]}]}; any other key is ignored.
+    /// </summary>
+    public class GatewayData
+    {
+        public GatewayData()
+        {
+            Accounts = new List<GatewayAccount>();
+        }
+
+        public List<GatewayAccount> Accounts { get; set; }
+
+        /// <summary>
+        /// The sample data file, gateway-data.json beside the program (or beside the tests).
+        /// </summary>
+        public static string SampleFile
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "gateway-data.json"); }
+        }
+
+        public static GatewayData Load(string path)
+        {
+            return Parse(File.ReadAllText(path, Encoding.UTF8));
+        }
+
+        public static GatewayData Parse(string json)
+        {
+            JsonObject root = Json.Parse(json) as JsonObject;
+            if (root == null)
+            {
+                throw new FormatException("The gateway data must be a JSON object with a \"users\" array.");
+            }
+            GatewayData data = new GatewayData();
+            int contactRowID = 1;
+            foreach (object item in root.GetArray("users"))
+            {
+                JsonObject user = item as JsonObject;
+                if (user == null || string.IsNullOrEmpty(user.GetString("username")))
+                {
+                    throw new FormatException("Each user needs a \"username\".");
+                }
+                GatewayAccount account = new GatewayAccount();
+                account.UserName = user.GetString("username");
+                account.Password = user.GetString("password") ?? "";
+                account.AccountID = user.GetString("accountID") ?? (data.Accounts.Count + 1).ToString();
+                account.ContactFolder = user.GetString("contactFolder") ?? account.ContactFolder;
+                account.GroupID = user.GetInt("groupID", account.GroupID);
+                foreach (object m in user.GetArray("msisdns"))
+                {
+                    JsonObject msisdn = m as JsonObject;
+                    if (msisdn != null)
+                    {
+                        account.Msisdns.Add(new GatewayMsisdn { Msisdn = msisdn.GetString("msisdn"), Keyword = msisdn.GetString("keyword") ?? "" });
+                    }
+                }
+                foreach (object t in user.GetArray("templates"))
+                {
+                    JsonObject template = t as JsonObject;
+                    if (template != null)
+                    {
+                        account.Templates.Add(new GatewayTemplate { Id = template.GetInt("id", 0), Description = template.GetString("description") ?? "", Text = template.GetString("text") ?? "" });
+                    }
+                }
+                foreach (object c in user.GetArray("contacts"))
+                {
+                    JsonObject fields = c as JsonObject;
+                    if (fields == null)
+                    {
+                        continue;
+                    }
+                    GatewayContact contact = new GatewayContact { RowID = contactRowID++ };
+                    foreach (KeyValuePair<string, object> field in fields)
+                    {
+                        contact.Fields.Add(new KeyValuePair<string, string>(field.Key, fields.GetString(field.Key) ?? ""));
+                    }
+                    account.Contacts.Add(contact);
+                }
+                data.Accounts.Add(account);
+            }
+            return data;
+        }
+    }
+
+    /// <summary>
+    /// One recipient of an accepted message with the status the gateway gave it.
+    /// </summary>
+    public class RecipientStatus
+    {
+        public string Address { get; set; }
+        public int Status { get; set; }
+        public string Description { get; set; }
+    }
+
+    /// <summary>
+    /// One message as the gateway accepted it, with the text and delivery time decoded.
+    /// </summary>
+    public class AcceptedMessage
+    {
+        public AcceptedMessage()
+        {
+            Recipients = new List<RecipientStatus>();
+        }
+
+        /// <summary>
+        /// The gateway's transaction id, sent back as "@transactionID".
+        /// </summary>
+        public long TransactionID { get; set; }
+        public string UserName { get; set; }
+        /// <summary>
+        /// The "from" parameter, or the account's first MSISDN when none was sent.
+        /// </summary>
+        public string Sender { get; set; }
+        /// <summary>
+        /// The client's own transaction id ("tx_id"); clients may send the same one again.
+        /// </summary>
+        public string LocalTransactionID { get; set; }
+        public string Text { get; set; }
+        /// <summary>
+        /// The "deliverytime" parameter as sent (decoded), or null.
+        /// </summary>
+        public string DeliveryTime { get; set; }
+        public DateTime Received { get; set; }
+        public List<RecipientStatus> Recipients { get; set; }
+    }
+}
