@@ -140,7 +140,8 @@ namespace SQLite.Net
             StoreDateTimeAsTicks = storeDateTimeAsTicks;
 
             SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder();
-            builder.DataSource = databasePath;
+            // The Win32 platform takes Windows paths; where '/' separates folders, '\\' becomes '/'.
+            builder.DataSource = System.IO.Path.DirectorySeparatorChar == '/' ? databasePath.Replace('\\', '/') : databasePath;
             builder.Mode = SqliteOpenMode.ReadWriteCreate;
             // Each SQLiteConnection opens and closes the file itself, as the original library does.
             builder.Pooling = false;

@@ -4,21 +4,22 @@ using System.Device.Location;
 namespace DaltaLia.Commons
 {
     /// <summary>
-    /// The position of this PC. The watcher is started on first use only, so creating the
-    /// helper touches no location type.
+    /// The position of this PC. The watcher is started on first use only and kept as an object,
+    /// so creating the helper loads no location type.
     /// </summary>
     public class LocationUtil
     {
-        private static GeoCoordinateWatcher watcher;
+        private static object watcher;
 
         public static GeoPosition<GeoCoordinate> GetCurrentLocation()
         {
             if (watcher == null)
             {
-                watcher = new GeoCoordinateWatcher();
-                watcher.TryStart(false, TimeSpan.FromMilliseconds(1000));
+                GeoCoordinateWatcher started = new GeoCoordinateWatcher();
+                started.TryStart(false, TimeSpan.FromMilliseconds(1000));
+                watcher = started;
             }
-            return watcher.Position;
+            return ((GeoCoordinateWatcher)watcher).Position;
         }
     }
 }

@@ -1684,6 +1684,11 @@ namespace DaltaLia.UI.Control
                 {
                     return (this.ParentWindow as SendWizardForm).TemplateItemDictonary;
                 }
+                else if (this.ParentWindow is TemplateForm)
+                {
+                    // TemplateForm hosts this control through the WinForms TemplateSelectControl.
+                    return (this.ParentWindow as TemplateForm).TemplateItemDictonary;
+                }
                 else
                     return new Dictionary<string, string>();
             }
