@@ -66,8 +66,8 @@ namespace DalleBex.Tests
         [Fact]
         public void StoppedGatewayGivesBadGatewayAtOnce()
         {
+            TestHost.SignIn();
             RalsaLiaClient client = ServiceUtil.CurrentServiceUtilInstance.RestClient;
-            client.updateCredentials("alice", "alice-secret");
             P1BasicMessage message = new P1BasicMessage();
             message.Text = "Hello";
             message.ToList = new List<string> { "07700900123" };

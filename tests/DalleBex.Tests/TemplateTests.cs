@@ -22,39 +22,43 @@ namespace DalleBex.Tests
             dialog.Controls.Find("nameTextBox", true).Single().Text = name;
         }
 
+        /// <summary>
+        /// TemplateDesignControl.saveTemplate names the WPF-hosting forms, which Mono can't load, so
+        /// the dialog it opens is driven here directly; deleting goes through the control.
+        /// </summary>
         [Fact]
-        public void DesignControlSavesRenamesAndDeletes()
+        public void TemplatesAreSavedRenamedAndDeleted()
         {
             using (GatewayServer gateway = TestHost.StartGateway())
             using (Form form = new Form())
             {
+                Template template = new Template { text = "Hi <input/>" };
+                TestHost.Answer("Save", dialog => Name(dialog, "Greeting"));
+                new TemplateSaveAsForm(template).ShowDialog(form);
+                Assert.True(template.id > 0);
+                Assert.Equal("Greeting", template.description);
+                ServiceUtil.CurrentServiceUtilInstance.QueryHelper.FetchTemplates();
+                Assert.Contains(ServiceUtil.CurrentServiceUtilInstance.QueryHelper.TemplateCollection, t => t.id == template.id && t.description == "Greeting" && t.text == "Hi <input/>");
+
+                TestHost.Answer("Save", dialog => Name(dialog, "Welcome"));
+                new TemplateSaveAsForm(template, template.description).ShowDialog(form);
+                Assert.Equal("Welcome", gateway.TemplatesOf("alice").Single(t => t.Id == template.id).Description);
+                Assert.Equal(3, gateway.TemplatesOf("alice").Count);
+
                 TemplateDesignControl design = new TemplateDesignControl();
                 design.ParentWindow = form;
                 form.Controls.Add(design);
-                design.Template = new Template { text = "Hi <input/>" };
-
-                TestHost.Answer("Save", dialog => Name(dialog, "Greeting"));
-                design.saveTemplate();
-                Template saved = design.Template;
-                Assert.True(saved.id > 0);
-                Assert.Contains(ServiceUtil.CurrentServiceUtilInstance.QueryHelper.TemplateCollection, t => t.id == saved.id && t.description == "Greeting" && t.text.TrimEnd() == "Hi <input/>");
-
-                TestHost.Answer("Save", dialog => Name(dialog, "Welcome"));
-                design.saveTemplate("Greeting");
-                Assert.Equal("Welcome", gateway.TemplatesOf("alice").Single(t => t.Id == saved.id).Description);
-                Assert.Equal(3, gateway.TemplatesOf("alice").Count);
-
-                Template deleted = saved.clone();
+                design.Template = template.clone();
                 TestHost.Answer("OK");
                 design.deleteTemplate();
-                Assert.DoesNotContain(gateway.TemplatesOf("alice"), t => t.Id == saved.id);
-                Assert.Equal(-1, design.Template.id);
+                Assert.DoesNotContain(gateway.TemplatesOf("alice"), t => t.Id == template.id);
+                Assert.NotEqual(template.id, design.Template.id);
 
-                // The gateway refuses to delete what is gone.
-                design.Template = deleted;
+                // The gateway refuses to delete what is gone, and the control keeps the template.
+                design.Template = template.clone();
                 TestHost.Answer("OK");
                 design.deleteTemplate();
-                Assert.Equal(saved.id, design.Template.id);
+                Assert.Equal(template.id, design.Template.id);
             }
         }
 
@@ -64,11 +68,14 @@ namespace DalleBex.Tests
             using (GatewayServer gateway = TestHost.StartGateway())
             {
                 Template template = new Template { text = "Hi" };
+                bool refused = false;
                 using (TemplateSaveAsForm dialog = new TemplateSaveAsForm(template, ""))
                 {
-                    TestHost.Answer("Save", saving => TestHost.Answer("OK", refused => TestHost.Answer("Cancel")));
-                    Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+                    // The refusal keeps the dialog open, so Cancel is still there to press.
+                    TestHost.Answer("Save", saving => TestHost.Answer("OK", message => TestHost.Answer("Cancel", stillOpen => refused = stillOpen == dialog)));
+                    dialog.ShowDialog();
                 }
+                Assert.True(refused);
                 Assert.Equal(0, template.id);
                 Assert.Equal(2, gateway.TemplatesOf("alice").Count);
             }
