@@ -42,17 +42,6 @@ namespace DaltaLia.UI.Control
         }
 
         /// <summary>
-        /// The hosted WPF control, for callers that need more than TemplateForm does.
-        /// </summary>
-        public TemplateSelectControlWPF WPFControl
-        {
-            get
-            {
-                return templateSelectControlWPF1;
-            }
-        }
-
-        /// <summary>
         /// Loads the templates and listens to the Excel selection. The form mode of the WPF control
         /// (initiateService(false)) keeps its border; it also clears the parent's dictionary.
         /// </summary>
@@ -112,14 +101,6 @@ namespace DaltaLia.UI.Control
         public void clearScreen()
         {
             templateSelectControlWPF1.clearScreen();
-        }
-
-        /// <summary>
-        /// Stops following the Excel selection.
-        /// </summary>
-        public void onUnloaded()
-        {
-            templateSelectControlWPF1.onUnloaded();
         }
 
         /// <summary>
