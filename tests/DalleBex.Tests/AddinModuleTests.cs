@@ -87,7 +87,11 @@ namespace DalleBex.Tests
                 Range selected = TestHost.Sheet.get_Range("B2", "B4");
                 appEvents.RaiseSheetSelectionChange(TestHost.Sheet, selected);
                 Assert.Same(selected, received);
-                Assert.Equal("B2:B4", TestHost.Module.ExcelHelper.ActiveRangeAsString);
+                // With Enabled false no A1 reset follows, so the next selection is not taken for its echo.
+                Range next = TestHost.Sheet.get_Range("C2", "C4");
+                appEvents.RaiseSheetSelectionChange(TestHost.Sheet, next);
+                Assert.Same(next, received);
+                Assert.Equal("C2:C4", TestHost.Module.ExcelHelper.ActiveRangeAsString);
                 Assert.Equal("Sheet1", TestHost.Module.ExcelHelper.ActiveSheetAsString);
             }
             finally

@@ -120,6 +120,17 @@ namespace DalleBex.Tests
         }
 
         [Fact]
+        public void BlankAddressRowIsSkippedByItsFields()
+        {
+            TestHost.Sheet.SetCell(3, 1, null);
+            Dictionary<string, string> items = new Dictionary<string, string> { { "TO", "A2:A4" }, { "0", "B2:B4" } };
+
+            TemplateProcesResult preview = templateUtil.previewRangeTemplated(Alice, items, Addresses, new Template { text = "Hi <input/>" }, null);
+            Assert.True(preview.Result);
+            Assert.Equal(new[] { "Hi Name2", "Hi Name4" }, preview.MessageList.ToArray());
+        }
+
+        [Fact]
         public void MissingOrShortFieldRangeQueuesNothing()
         {
             Template template = new Template { text = "Hello <input/> on <date/>" };

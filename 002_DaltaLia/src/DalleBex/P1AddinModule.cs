@@ -46,10 +46,10 @@ namespace DalleBex
                 {
                     try
                     {
-                        // Set before any Select so the SheetSelectionChange raised by the A1 reset
-                        // below reaches the else branch, which clears the flag and skips that
-                        // echoed event.
-                        ignoreSelect = true;
+                        // Set, before any Select, only when the A1 reset below follows: the
+                        // SheetSelectionChange it raises then reaches the else branch, which clears
+                        // the flag and skips that echoed event.
+                        ignoreSelect = Enabled;
                         Microsoft.Office.Interop.Excel.Worksheet sheetRef = (Microsoft.Office.Interop.Excel.Worksheet)sheet;
                         Microsoft.Office.Interop.Excel.Range rangRef = (Microsoft.Office.Interop.Excel.Range)range;
                         // The helper's handler gets the range the user picked, before any reset to

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using DaltaLia.Commons;
 using DaltaLia.Database.Entity;
@@ -78,15 +79,16 @@ namespace DaltaLia.UI.Utils
         public TemplateProcesResult previewRangeTemplated(Msisdn from, Dictionary<string, string> itemDictonary, List<string> addressList, Template template, DateTime? deliverAt)
         {
             TemplateProcesResult result = new TemplateProcesResult();
+            List<int> addressRows = captureAddressRows(itemDictonary, addressList.Count);
             int fieldCount = getTemplateFieldCount(template);
             List<string[]> fieldValues = new List<string[]>();
             for (int field = 0; field < fieldCount; field++)
             {
-                string[] values = captureField(itemDictonary, field);
-                if (values == null || values.Length < addressList.Count)
+                string[] values = captureField(itemDictonary, "" + field);
+                if (values == null || values.Length <= addressRows.LastOrDefault())
                 {
                     ErrorTitle = "Templated message warning";
-                    ErrorMessage = "Field " + (field + 1) + " has no range, or its range holds fewer rows than there are addresses.";
+                    ErrorMessage = "Field " + (field + 1) + " has no range, or its range ends before the last address's row.";
                     result.Result = false;
                     return result;
                 }
@@ -94,18 +96,40 @@ namespace DaltaLia.UI.Utils
             }
             for (int i = 0; i < addressList.Count; i++)
             {
-                result.MessageList.Add(fillFields(template.text, fieldValues, i));
+                result.MessageList.Add(fillFields(template.text, fieldValues, addressRows[i]));
             }
             return result;
         }
 
         /// <summary>
-        /// The values of the field's range, one per row, or null when it has no usable range.
+        /// The row of each address in the "TO" range, skipping rows whose address cell is blank as
+        /// the address list does; row i for address i when there is no such range.
         /// </summary>
-        private string[] captureField(Dictionary<string, string> itemDictonary, int field)
+        private List<int> captureAddressRows(Dictionary<string, string> itemDictonary, int addressCount)
+        {
+            List<int> rows = new List<int>();
+            string[] toValues = captureField(itemDictonary, "TO");
+            for (int row = 0; toValues != null && row < toValues.Length; row++)
+            {
+                if (toValues[row].Trim().Length > 0)
+                {
+                    rows.Add(row);
+                }
+            }
+            if (rows.Count != addressCount)
+            {
+                rows = Enumerable.Range(0, addressCount).ToList();
+            }
+            return rows;
+        }
+
+        /// <summary>
+        /// The values of the range under this key, one per row, or null when it has no usable range.
+        /// </summary>
+        private string[] captureField(Dictionary<string, string> itemDictonary, string key)
         {
             string rangeText;
-            if (!itemDictonary.TryGetValue("" + field, out rangeText) || rangeText == null || rangeText.Trim().Length < 1)
+            if (!itemDictonary.TryGetValue(key, out rangeText) || rangeText == null || rangeText.Trim().Length < 1)
             {
                 return null;
             }
