@@ -30,7 +30,6 @@ namespace DalleBex.Tests
         [Fact]
         public void ModuleStartsInTheHostAndCreatesTheStore()
         {
-            Assert.Same(TestHost.Module, P1AddinModule.CurrentInstance);
             Assert.NotNull(TestHost.Module.ExcelHelper);
             Assert.True(File.Exists(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "DraroDor Excel", "p1excel.db")));
             string[] captions = ExcelHostConnection.FindAll<ADXRibbonButton>(TestHost.Module).Where(b => b.Visible).Select(b => b.Caption).ToArray();

@@ -83,7 +83,7 @@ namespace DalleBex.Tests
         public void UnreachableGatewayIsReported()
         {
             Status status = Login("alice", "alice-secret");
-            Assert.NotEqual(200, status.Value);
+            Assert.Equal(502, status.Value);
             Assert.Null(ServiceUtil.CurrentServiceUtilInstance.ActiveAccount);
         }
     }

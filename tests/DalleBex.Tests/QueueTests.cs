@@ -65,13 +65,13 @@ namespace DalleBex.Tests
         {
             using (GatewayServer gateway = TestHost.StartGateway())
             {
-                Assert.True(templateUtil.queueSingleMessage(Alice, Addresses, "Hello all", null).Result);
+                Assert.True(templateUtil.queueSingleMessage(Alice, Addresses, "Fish & chips 100%", null).Result);
                 Assert.Equal(3, P1QueryHelper.CurrentInstance.MessagesPending);
 
                 SendQueued();
 
                 AcceptedMessage arrived = gateway.Messages.Single();
-                Assert.Equal("Hello all", arrived.Text);
+                Assert.Equal("Fish & chips 100%", arrived.Text);
                 Assert.Equal("447700900001", arrived.Sender);
                 Assert.Equal(new[] { "07700900122", "07700900123", "07700900124" }, arrived.Recipients.Select(r => r.Address).ToArray());
                 Assert.Equal(0, P1QueryHelper.CurrentInstance.MessagesPending);

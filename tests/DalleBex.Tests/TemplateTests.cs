@@ -4,7 +4,6 @@ using DalleBex.Utils;
 using DaltaLia.UI.Control;
 using DaltaLia.UI.ExcelForm;
 using Drarodor.Rest.Entity;
-using Gateway;
 using Xunit;
 
 namespace DalleBex.Tests
@@ -22,6 +21,12 @@ namespace DalleBex.Tests
             dialog.Controls.Find("nameTextBox", true).Single().Text = name;
         }
 
+        private static string[] Descriptions()
+        {
+            ServiceUtil.CurrentServiceUtilInstance.QueryHelper.FetchTemplates();
+            return ServiceUtil.CurrentServiceUtilInstance.QueryHelper.TemplateCollection.Select(t => t.description).ToArray();
+        }
+
         /// <summary>
         /// TemplateDesignControl.saveTemplate names the WPF-hosting forms, which Mono can't load, so
         /// the dialog it opens is driven here directly; deleting goes through the control.
@@ -29,7 +34,7 @@ namespace DalleBex.Tests
         [Fact]
         public void TemplatesAreSavedRenamedAndDeleted()
         {
-            using (GatewayServer gateway = TestHost.StartGateway())
+            using (TestHost.StartGateway())
             using (Form form = new Form())
             {
                 Template template = new Template { text = "Hi <input/>" };
@@ -42,8 +47,7 @@ namespace DalleBex.Tests
 
                 TestHost.Answer("Save", dialog => Name(dialog, "Welcome"));
                 new TemplateSaveAsForm(template, template.description).ShowDialog(form);
-                Assert.Equal("Welcome", gateway.TemplatesOf("alice").Single(t => t.Id == template.id).Description);
-                Assert.Equal(3, gateway.TemplatesOf("alice").Count);
+                Assert.Equal(new[] { "Reminder", "Thanks", "Welcome" }, Descriptions());
 
                 TemplateDesignControl design = new TemplateDesignControl();
                 design.ParentWindow = form;
@@ -51,7 +55,7 @@ namespace DalleBex.Tests
                 design.Template = template.clone();
                 TestHost.Answer("OK");
                 design.deleteTemplate();
-                Assert.DoesNotContain(gateway.TemplatesOf("alice"), t => t.Id == template.id);
+                Assert.Equal(new[] { "Reminder", "Thanks" }, Descriptions());
                 Assert.NotEqual(template.id, design.Template.id);
 
                 // The gateway refuses to delete what is gone, and the control keeps the template.
@@ -65,7 +69,7 @@ namespace DalleBex.Tests
         [Fact]
         public void EmptyNameIsRefusedAndCancelSavesNothing()
         {
-            using (GatewayServer gateway = TestHost.StartGateway())
+            using (TestHost.StartGateway())
             {
                 Template template = new Template { text = "Hi" };
                 bool refused = false;
@@ -77,7 +81,7 @@ namespace DalleBex.Tests
                 }
                 Assert.True(refused);
                 Assert.Equal(0, template.id);
-                Assert.Equal(2, gateway.TemplatesOf("alice").Count);
+                Assert.Equal(new[] { "Reminder", "Thanks" }, Descriptions());
             }
         }
     }
