@@ -39,7 +39,7 @@ namespace DaltaLia.Commons
         /// </summary>
         public static string toFormattedDateTimePattern(DateTime dateTime)
         {
-            return dateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            return DateTimeSQLite(dateTime);
         }
     }
 }

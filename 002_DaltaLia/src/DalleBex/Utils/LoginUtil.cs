@@ -1,4 +1,3 @@
-using P1Commons;
 using ExcelAddin.Commons;
 using ExcelAddin.Rest.Entity;
 using log4net;
@@ -8,6 +7,7 @@ using DaltaLia.Commons;
 using DaltaLia.Database.Entity;
 using DaltaLia.Database.Utils;
 using Drarodor.Rest;
+using P1Commons;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

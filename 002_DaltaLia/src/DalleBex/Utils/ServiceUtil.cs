@@ -1,8 +1,8 @@
-using P1Commons;
 using ExcelAddin.Commons;
 using log4net;
 using DalleBex;
 using DalleBex.Utils;
+using P1Commons;
 using DaltaLia.Database.Entity;
 using DaltaLia.Database.Utils;
 using DaltaLia.Rest;

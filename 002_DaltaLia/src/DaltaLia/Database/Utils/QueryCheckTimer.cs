@@ -1,4 +1,3 @@
-using P1Commons;
 using ExcelAddin.Commons;
 using ExcelAddin.Rest.Entity;
 using log4net;
@@ -10,6 +9,7 @@ using DaltaLia.Database.Entity;
 using DaltaLia.Database.Utils;
 using DaltaLia.Helper;
 using Drarodor.Rest;
+using P1Commons;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
-using P1Commons;
 using DaltaLia.Database.Entity;
 using ExcelAddin.Commons;
 using log4net;
+using P1Commons;
 using System;
 using System.Reflection;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
-using P1Commons;
 using log4net;
+using P1Commons;
 using ExcelAddin.Commons;
 using DaltaLia.Database.Entity;
 using SQLite.Net;
