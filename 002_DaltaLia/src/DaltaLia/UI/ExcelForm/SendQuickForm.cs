@@ -1,6 +1,3 @@
-using DalleBex;
-using DaltaLia.Helper;
-using DaltaLia.UI.Control;
 using DaltaLia.UI.Utils;
 using Drarodor.Rest.Entity;
 using System;
@@ -8,7 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using log4net;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace DaltaLia.UI.ExcelForm
 {
@@ -41,110 +37,20 @@ namespace DaltaLia.UI.ExcelForm
             sendBasicControl1.initiateService(true);
         }
 
-        #region Service and Helper
-
-        public P1AddinModule P1Addin
-        {
-            get { return P1AddinModule.CurrentInstance; }
-        }
-
-        public P1ExcelHelper ExcelHelper
-        {
-            get { return P1Addin.ExcelHelper; }
-        }
-
-        /// <summary>
-        /// The text boxes of the WPF control push their text on LostFocus, which a click on a
-        /// WinForms button does not always raise. Pending edits are pushed here before reading.
-        /// </summary>
-        private static void commitPendingEdits(System.Windows.DependencyObject parent)
-        {
-            foreach (object child in System.Windows.LogicalTreeHelper.GetChildren(parent))
-            {
-                System.Windows.Controls.TextBox textBox = child as System.Windows.Controls.TextBox;
-                if (textBox != null)
-                {
-                    System.Windows.Data.BindingExpression binding = textBox.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty);
-                    if (binding != null && binding.IsDirty)
-                    {
-                        binding.UpdateSource();
-                    }
-                }
-                System.Windows.DependencyObject element = child as System.Windows.DependencyObject;
-                if (element != null)
-                {
-                    commitPendingEdits(element);
-                }
-            }
-        }
-
-        #endregion
-
         #region Send
 
         /// <summary>
-        /// The addresses of the To range on the active worksheet, as TemplateFormWPF1.AddressList
-        /// reads them. Shows a warning and returns null when no range is set, the range cannot be
-        /// resolved, or it holds no values.
-        /// </summary>
-        private List<string> AddressList
-        {
-            get
-            {
-                string addressSelection = sendBasicControl1.AddressRange;
-                // The control shows "unspecified" until a range is selected, and stores null for a
-                // range it refused.
-                if (addressSelection == null || addressSelection.Trim().Length < 1 || addressSelection == "unspecified")
-                {
-                    MessageBox.Show(this, "No address range has been set, please select a 'To' address range before continuing.",
-                        "Message Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return null;
-                }
-
-                Excel.Worksheet activeSheet = (Excel.Worksheet)P1Addin.ExcelApp.Worksheets[ExcelHelper.ActiveSheetAsString];
-                Excel.Range _range = null;
-                try
-                {
-                    _range = ExcelHelper.GetRange(activeSheet, addressSelection);
-                }
-                catch (Exception ex)
-                {
-                    MessageBox.Show(this, "No addresses in range.\nOperation cancelled: " + ex.Message,
-                        "Range Selection warning", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return null;
-                }
-
-                List<string> addressList = ExcelHelper.captureRageAsList<string>(_range);
-                if (addressList.Count < 1)
-                {
-                    MessageBox.Show(this, "No addresses in range, requested operation has been cancelled.",
-                        "Message Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return null;
-                }
-                return addressList;
-            }
-        }
-
-        /// <summary>
-        /// Checks From, To, the text and the delivery time, then queues one message to every
-        /// address. The form closes once the message is queued; on a refusal or a failure it stays
-        /// open so the input can be corrected.
+        /// Queues one message to every address of the To range. The form closes once the message
+        /// is queued; on a refusal or a failure it stays open so the input can be corrected.
         /// </summary>
         private void processSendRequest()
         {
             try
             {
-                commitPendingEdits(sendBasicControl1);
-
-                if (sendBasicControl1.MsisdnSelectedIndex < 0)
-                {
-                    MessageBox.Show(this, "Please select the number to send from.", "Message Warning",
-                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return;
-                }
+                SendFormUtil.commitPendingEdits(sendBasicControl1);
                 Msisdn _msisdn = sendBasicControl1.MsisdnSelected;
 
-                List<string> addressList = AddressList;
+                List<string> addressList = SendFormUtil.readAddressList(this, sendBasicControl1.AddressRange);
                 if (addressList == null)
                 {
                     return;
@@ -158,17 +64,7 @@ namespace DaltaLia.UI.ExcelForm
                     return;
                 }
 
-                DateTime? _deliverAt = null;
-                if (sendBasicControl1.isDeliverAtChecked)
-                {
-                    _deliverAt = sendBasicControl1.deliverAt.Value;
-                    if (!_deliverAt.HasValue)
-                    {
-                        MessageBox.Show(this, "Please choose the delivery date and time, or untick 'Deliver at'.", "Message Warning",
-                            MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                        return;
-                    }
-                }
+                DateTime? _deliverAt = sendBasicControl1.isDeliverAtChecked ? sendBasicControl1.deliverAt.Value : null;
 
                 bool result = templateUtil.queueSingleMessage(_msisdn, addressList, _messageText, _deliverAt).Result;
                 if (result)
@@ -179,18 +75,7 @@ namespace DaltaLia.UI.ExcelForm
                     Close();
                     return;
                 }
-
-                string errorTitle = templateUtil.ErrorTitle;
-                if (errorTitle == null || errorTitle.Length < 1)
-                {
-                    errorTitle = "Message Error";
-                }
-                string errorMsg = templateUtil.ErrorMessage;
-                if (errorMsg == null || errorMsg.Length < 1)
-                {
-                    errorMsg = "Message could not be queued.";
-                }
-                MessageBox.Show(this, errorMsg, errorTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                SendFormUtil.showError(this, templateUtil);
             }
             catch (Exception ex)
             {

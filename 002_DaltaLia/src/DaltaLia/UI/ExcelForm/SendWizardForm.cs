@@ -5,7 +5,6 @@ using DaltaLia.UI.Utils;
 using Drarodor.Rest.Entity;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using log4net;
@@ -32,7 +31,6 @@ namespace DaltaLia.UI.ExcelForm
         /// The input page chosen on Welcome; Back from the preview and Finish follow it.
         /// </summary>
         private WizardPage branchPage = WizardPage.Basic;
-        private bool sending = false;
         private bool sendDone = false;
         private bool addinEnabledSet = false;
 
@@ -45,11 +43,6 @@ namespace DaltaLia.UI.ExcelForm
         private int sendFieldCount;
         private DateTime? sendDeliverAt;
         private List<P1ExcelMessage> sendRows;
-        /// <summary>
-        /// The first row of sendRows not queued yet, so that Finish after a failure goes on from
-        /// the failed row instead of queueing the earlier rows twice.
-        /// </summary>
-        private int nextRow;
 
         /// <summary>
         /// Without credentials the form closes (and so disposes) itself before any control is
@@ -97,10 +90,6 @@ namespace DaltaLia.UI.ExcelForm
                 }
                 return _templateItemDictonary;
             }
-            set
-            {
-                _templateItemDictonary = value;
-            }
         }
 
         /// <summary>
@@ -126,125 +115,20 @@ namespace DaltaLia.UI.ExcelForm
             }
         }
 
-        /// <summary>
-        /// The text boxes of the WPF pages push their text on LostFocus, which a click on a
-        /// WinForms button does not always raise. Pending edits are pushed here before reading.
-        /// </summary>
-        private static void commitPendingEdits(System.Windows.DependencyObject parent)
-        {
-            foreach (object child in System.Windows.LogicalTreeHelper.GetChildren(parent))
-            {
-                System.Windows.Controls.TextBox textBox = child as System.Windows.Controls.TextBox;
-                if (textBox != null)
-                {
-                    System.Windows.Data.BindingExpression binding = textBox.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty);
-                    if (binding != null && binding.IsDirty)
-                    {
-                        binding.UpdateSource();
-                    }
-                }
-                System.Windows.DependencyObject element = child as System.Windows.DependencyObject;
-                if (element != null)
-                {
-                    commitPendingEdits(element);
-                }
-            }
-        }
-
-        private static bool isBlank(string text)
-        {
-            return text == null || text.Trim().Length < 1;
-        }
-
         private void showWarning(string message)
         {
             MessageBox.Show(this, message, "Compose Wizard Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 
         /// <summary>
-        /// Shows TemplateUtil's last error, with the texts of the other forms when it left them
-        /// empty.
-        /// </summary>
-        private void showTemplateUtilError()
-        {
-            string errorTitle = templateUtil.ErrorTitle;
-            if (errorTitle == null || errorTitle.Length < 1)
-            {
-                errorTitle = "Templated message warning";
-            }
-            string errorMsg = templateUtil.ErrorMessage;
-            if (errorMsg == null || errorMsg.Length < 1)
-            {
-                errorMsg = "Unknown template error has occured";
-            }
-            MessageBox.Show(this, errorMsg, errorTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        }
-
-        private Excel.Worksheet ActiveWorksheet
-        {
-            get { return (Excel.Worksheet)P1Addin.ExcelApp.Worksheets[ExcelHelper.ActiveSheetAsString]; }
-        }
-
-        /// <summary>
-        /// The addresses of a range on the active worksheet, as TemplateFormWPF1.AddressList reads
-        /// them (empty cells left out). Shows a warning and returns null when no range is set, the
-        /// range cannot be resolved, or it holds no values.
-        /// </summary>
-        private List<string> readAddressList(string addressSelection)
-        {
-            // SendBasicControl shows "unspecified" until a range is selected.
-            if (isBlank(addressSelection) || addressSelection == "unspecified")
-            {
-                showWarning("No address range has been set, please select a 'To' address range before continuing.");
-                return null;
-            }
-
-            Excel.Range _range = null;
-            try
-            {
-                _range = ExcelHelper.GetRange(ActiveWorksheet, addressSelection);
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(this, "No addresses in range.\nOperation cancelled: " + ex.Message,
-                    "Range Selection warning", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return null;
-            }
-
-            List<string> addressList = ExcelHelper.captureRageAsList<string>(_range);
-            if (addressList.Count < 1)
-            {
-                showWarning("No addresses in range, requested operation has been cancelled.");
-                return null;
-            }
-            return addressList;
-        }
-
-        /// <summary>
         /// Every cell of a range on the active worksheet, row by row, empty cells kept as null so
-        /// that several ranges stay aligned by position. Shows a warning and returns null when the
-        /// range cannot be resolved.
+        /// that several ranges stay aligned by position.
         /// </summary>
-        private List<string> readCells(string rangeText, string rangeName)
+        private List<string> readCells(string rangeText)
         {
-            Excel.Range _range = null;
-            try
-            {
-                _range = ExcelHelper.GetRange(ActiveWorksheet, rangeText);
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(this, "The " + rangeName + " range " + rangeText + " can not be read.\nOperation cancelled: " + ex.Message,
-                    "Range Selection warning", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return null;
-            }
-
-            string[,] cells = ExcelHelper.captureRange(_range);
+            Excel.Worksheet activeSheet = (Excel.Worksheet)P1Addin.ExcelApp.Worksheets[ExcelHelper.ActiveSheetAsString];
+            string[,] cells = ExcelHelper.captureRange(ExcelHelper.GetRange(activeSheet, rangeText));
             List<string> values = new List<string>();
-            if (cells == null)
-            {
-                return values;
-            }
             for (int row = 0; row < cells.GetLength(0); row++)
             {
                 for (int col = 0; col < cells.GetLength(1); col++)
@@ -253,29 +137,6 @@ namespace DaltaLia.UI.ExcelForm
                 }
             }
             return values;
-        }
-
-        /// <summary>
-        /// A deliver-at cell as captureRange returns it: date cells come as DateTime text, cells of
-        /// other date formats as the Excel serial number.
-        /// </summary>
-        private static bool tryReadDeliverAt(string text, out DateTime value)
-        {
-            double serial;
-            if (double.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out serial))
-            {
-                try
-                {
-                    value = DateTime.FromOADate(serial);
-                    return true;
-                }
-                catch (ArgumentException)
-                {
-                    value = default(DateTime);
-                    return false;
-                }
-            }
-            return DateTime.TryParse(text.Trim(), out value);
         }
 
         #endregion
@@ -395,7 +256,6 @@ namespace DaltaLia.UI.ExcelForm
             sendFieldCount = 0;
             sendDeliverAt = null;
             sendRows = null;
-            nextRow = 0;
             templatePreviewControl1.resetList();
         }
 
@@ -405,38 +265,23 @@ namespace DaltaLia.UI.ExcelForm
         private bool prepareBasic()
         {
             clearPrepared();
-            commitPendingEdits(sendBasicControl1);
-
-            if (sendBasicControl1.MsisdnSelectedIndex < 0)
-            {
-                showWarning("Please select the number to send from.");
-                return false;
-            }
+            SendFormUtil.commitPendingEdits(sendBasicControl1);
             Msisdn _msisdn = sendBasicControl1.MsisdnSelected;
 
-            List<string> addressList = readAddressList(sendBasicControl1.AddressRange);
+            List<string> addressList = SendFormUtil.readAddressList(this, sendBasicControl1.AddressRange);
             if (addressList == null)
             {
                 return false;
             }
 
             string _messageText = sendBasicControl1.MessageText;
-            if (isBlank(_messageText))
+            if (string.IsNullOrWhiteSpace(_messageText))
             {
                 showWarning("The message is empty, please type the text to send.");
                 return false;
             }
 
-            DateTime? _deliverAt = null;
-            if (sendBasicControl1.isDeliverAtChecked)
-            {
-                _deliverAt = sendBasicControl1.deliverAt.Value;
-                if (!_deliverAt.HasValue)
-                {
-                    showWarning("Please choose the delivery date and time, or untick 'Deliver at'.");
-                    return false;
-                }
-            }
+            DateTime? _deliverAt = sendBasicControl1.isDeliverAtChecked ? sendBasicControl1.deliverAt.Value : null;
 
             templatePreviewControl1.initiatePreview(_msisdn, addressList, _messageText, _deliverAt);
             sendFrom = _msisdn;
@@ -448,107 +293,48 @@ namespace DaltaLia.UI.ExcelForm
 
         /// <summary>
         /// MULTI: one message per row, its address, text and deliver time taken from the three
-        /// ranges at the same position. Rows empty in both address and text are skipped; a row
-        /// with only one of them, or a deliver time that is not a date, stops with a message.
+        /// ranges at the same position. Rows without an address or a text are left out.
         /// </summary>
         private bool prepareMulti()
         {
             clearPrepared();
-            commitPendingEdits(sendMultiSelectionControl1);
-
-            if (sendMultiSelectionControl1.MsisdnSelectedIndex < 0)
-            {
-                showWarning("Please select the number to send from.");
-                return false;
-            }
+            SendFormUtil.commitPendingEdits(sendMultiSelectionControl1);
             Msisdn _msisdn = sendMultiSelectionControl1.MsisdnSelected;
 
             string addressRange = sendMultiSelectionControl1.AddressRange;
             string messageRange = sendMultiSelectionControl1.MessageRange;
             string deliverAtRange = sendMultiSelectionControl1.DeliverAtRange;
-            if (isBlank(addressRange))
+            if (string.IsNullOrWhiteSpace(addressRange))
             {
-                showWarning("No address range has been set, please select the range of addresses before continuing.");
+                showWarning("Not all address ranges have been set, please select a 'TO' address range before continuing.");
                 return false;
             }
-            if (isBlank(messageRange))
+            if (string.IsNullOrWhiteSpace(messageRange))
             {
                 showWarning("No message range has been set, please select the range of message texts before continuing.");
                 return false;
             }
 
-            List<string> addresses = readCells(addressRange, "address");
-            if (addresses == null)
-            {
-                return false;
-            }
-            List<string> messages = readCells(messageRange, "message");
-            if (messages == null)
-            {
-                return false;
-            }
-            List<string> deliverTimes = null;
-            if (!isBlank(deliverAtRange))
-            {
-                deliverTimes = readCells(deliverAtRange, "deliver at");
-                if (deliverTimes == null)
-                {
-                    return false;
-                }
-            }
-
-            if (messages.Count != addresses.Count)
-            {
-                showWarning("The address range " + addressRange + " holds " + addresses.Count + " cells and the message range "
-                    + messageRange + " holds " + messages.Count + "; please select ranges of the same size.");
-                return false;
-            }
-            if (deliverTimes != null && deliverTimes.Count != addresses.Count)
-            {
-                showWarning("The address range " + addressRange + " holds " + addresses.Count + " cells and the deliver at range "
-                    + deliverAtRange + " holds " + deliverTimes.Count + "; please select ranges of the same size.");
-                return false;
-            }
+            List<string> addresses = readCells(addressRange);
+            List<string> messages = readCells(messageRange);
+            List<string> deliverTimes = string.IsNullOrWhiteSpace(deliverAtRange) ? null : readCells(deliverAtRange);
 
             List<P1ExcelMessage> rows = new List<P1ExcelMessage>();
-            for (int i = 0; i < addresses.Count; i++)
+            for (int i = 0; i < addresses.Count && i < messages.Count; i++)
             {
-                string address = isBlank(addresses[i]) ? null : addresses[i].Trim();
-                string message = isBlank(messages[i]) ? null : messages[i].Trim();
-                string deliverText = deliverTimes == null ? null : deliverTimes[i];
-
-                if (address == null && message == null)
+                if (string.IsNullOrWhiteSpace(addresses[i]) || string.IsNullOrWhiteSpace(messages[i]))
                 {
                     continue;
                 }
-                if (address == null)
-                {
-                    showWarning("Row " + (i + 1) + " of the selection has a message but no address, requested operation has been cancelled.");
-                    return false;
-                }
-                if (message == null)
-                {
-                    showWarning("Row " + (i + 1) + " of the selection (" + address + ") has no message text, requested operation has been cancelled.");
-                    return false;
-                }
-
-                DateTime? rowDeliverAt = null;
-                if (!isBlank(deliverText))
-                {
-                    DateTime parsed;
-                    if (!tryReadDeliverAt(deliverText, out parsed))
-                    {
-                        showWarning("Row " + (i + 1) + " of the selection (" + address + "): '" + deliverText + "' is not a date and time, requested operation has been cancelled.");
-                        return false;
-                    }
-                    rowDeliverAt = parsed;
-                }
-
                 P1ExcelMessage row = new P1ExcelMessage();
                 row.Source = _msisdn;
-                row.Address = address;
-                row.Message = message;
-                row.DeliverAt = rowDeliverAt;
+                row.Address = addresses[i].Trim();
+                row.Message = messages[i].Trim();
+                // captureRange gives date cells as DateTime text.
+                if (deliverTimes != null && i < deliverTimes.Count && !string.IsNullOrWhiteSpace(deliverTimes[i]))
+                {
+                    row.DeliverAt = DateTime.Parse(deliverTimes[i]);
+                }
                 rows.Add(row);
             }
 
@@ -561,7 +347,6 @@ namespace DaltaLia.UI.ExcelForm
             templatePreviewControl1.initiatePreview(rows);
             sendFrom = _msisdn;
             sendRows = rows;
-            nextRow = 0;
             return true;
         }
 
@@ -573,30 +358,16 @@ namespace DaltaLia.UI.ExcelForm
         private bool prepareTemplate()
         {
             clearPrepared();
-
-            if (templateSelectControl1.MsisdnSelectedIndex < 0)
-            {
-                showWarning("Please select the number to send from.");
-                return false;
-            }
             Msisdn _msisdn = templateSelectControl1.MsisdnSelected;
             DateTime? _deliverAt = templateSelectControl1.DeliverAt;
-            if (templateSelectControl1.isDeliverAtChecked && !_deliverAt.HasValue)
-            {
-                showWarning("Please choose the delivery date and time, or untick 'Deliver at'.");
-                return false;
-            }
 
             // Copies the To box into TemplateItemDictonary["TO"] and each field's range under
             // "0", "1", ...
             templateSelectControl1.validateRangeEntered();
             Dictionary<string, string> _itemDictonary = TemplateItemDictonary;
-            if (!_itemDictonary.ContainsKey("TO") || isBlank(_itemDictonary["TO"]))
-            {
-                showWarning("Not all address ranges have been set, please select a 'TO' address range before continuing.");
-                return false;
-            }
-            List<string> addressList = readAddressList(_itemDictonary["TO"]);
+            string addressSelection;
+            _itemDictonary.TryGetValue("TO", out addressSelection);
+            List<string> addressList = SendFormUtil.readAddressList(this, addressSelection);
             if (addressList == null)
             {
                 return false;
@@ -612,7 +383,7 @@ namespace DaltaLia.UI.ExcelForm
             if (index == 0)
             {
                 string _richText = templateSelectControl1.GetRichTextBoxText();
-                if (isBlank(_richText))
+                if (string.IsNullOrWhiteSpace(_richText))
                 {
                     showWarning("The message is empty, please type the text to send.");
                     return false;
@@ -641,7 +412,7 @@ namespace DaltaLia.UI.ExcelForm
                     TemplateProcesResult _result = templateUtil.previewRangeTemplated(_msisdn, _itemDictonary, addressList, _template, _deliverAt);
                     if (!_result.Result)
                     {
-                        showTemplateUtilError();
+                        SendFormUtil.showError(this, templateUtil);
                         return false;
                     }
                     templatePreviewControl1.initiatePreview(_msisdn, addressList, _result.MessageList, _deliverAt);
@@ -665,8 +436,8 @@ namespace DaltaLia.UI.ExcelForm
         #region Send
 
         /// <summary>
-        /// Repaints the progress while the queueing runs on this thread. Navigation is disabled and
-        /// closing is refused meanwhile, so the pumped messages can not re-enter.
+        /// Repaints the progress while the queueing runs on this thread. The navigation buttons
+        /// are disabled meanwhile.
         /// </summary>
         private void reportProgress(int percentage, string description)
         {
@@ -681,24 +452,23 @@ namespace DaltaLia.UI.ExcelForm
         private bool queueRows()
         {
             int total = sendRows.Count;
-            while (nextRow < total)
+            for (int i = 0; i < total; i++)
             {
-                P1ExcelMessage row = sendRows[nextRow];
-                reportProgress(nextRow * 100 / total, "Queueing message " + (nextRow + 1) + " of " + total + " to " + row.Address);
-                bool queued = templateUtil.queueSingleMessage(row.Source, new List<string> { row.Address }, row.Message, row.DeliverAt).Result;
-                if (!queued)
+                P1ExcelMessage row = sendRows[i];
+                reportProgress(i * 100 / total, "Queueing message " + (i + 1) + " of " + total + " to " + row.Address);
+                if (!templateUtil.queueSingleMessage(row.Source, new List<string> { row.Address }, row.Message, row.DeliverAt).Result)
                 {
-                    sendCompleteControl1.setProgressDescription(nextRow + " of " + total + " messages queued; message " + (nextRow + 1) + " to " + row.Address + " failed.");
+                    sendCompleteControl1.setProgressDescription(i + " of " + total + " messages queued; message " + (i + 1) + " to " + row.Address + " failed.");
                     return false;
                 }
-                nextRow++;
             }
             reportProgress(100, total + " of " + total + " messages queued.");
             return true;
         }
 
         /// <summary>
-        /// Queues what the input page prepared, by the calls of UI-REPORT §B.1 per branch.
+        /// Queues what the input page prepared, with the TemplateUtil call that
+        /// TemplateFormWPF1.processSendRequest makes for the same case.
         /// </summary>
         private bool queueMessages()
         {
@@ -746,11 +516,6 @@ namespace DaltaLia.UI.ExcelForm
                 {
                     case WizardPage.Welcome:
                         SendWelcomeControl.RadioSelected option = sendWelcomeControl1.SelectedOption;
-                        if (option == SendWelcomeControl.RadioSelected.FILE_UPLOAD)
-                        {
-                            showWarning("Sending from a file is not available, please choose another option.");
-                            return;
-                        }
                         if (option == SendWelcomeControl.RadioSelected.MULTI)
                         {
                             branchPage = WizardPage.Multi;
@@ -832,7 +597,6 @@ namespace DaltaLia.UI.ExcelForm
                 return;
             }
 
-            sending = true;
             btnBack.Enabled = false;
             btnNext.Enabled = false;
             btnFinish.Enabled = false;
@@ -852,10 +616,6 @@ namespace DaltaLia.UI.ExcelForm
                 failure = "Operation cancelled: " + ex.Message;
                 sendCompleteControl1.setProgressDescription(failure);
             }
-            finally
-            {
-                sending = false;
-            }
 
             if (result)
             {
@@ -874,7 +634,7 @@ namespace DaltaLia.UI.ExcelForm
             }
             else
             {
-                showTemplateUtilError();
+                SendFormUtil.showError(this, templateUtil);
             }
             btnBack.Enabled = true;
             btnFinish.Enabled = true;
@@ -884,15 +644,6 @@ namespace DaltaLia.UI.ExcelForm
         private void btnCancel_Click(object sender, EventArgs e)
         {
             Close();
-        }
-
-        private void SendWizardForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            // Closing while the messages are being queued would leave part of them queued.
-            if (sending)
-            {
-                e.Cancel = true;
-            }
         }
 
         /// <summary>
@@ -1169,7 +920,6 @@ namespace DaltaLia.UI.ExcelForm
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Compose Wizard";
             this.TopMost = true;
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SendWizardForm_FormClosing);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.SendWizardForm_FormClosed);
             this.panel1.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pbImage)).EndInit();
