@@ -70,37 +70,9 @@ namespace DaltaLia.UI.ExcelForm
             return text == null || text.Trim().Length < 1;
         }
 
-        /// <summary>
-        /// Texts compared as saved: the design control's RichTextBox turns "\r\n" into "\n" and
-        /// adds a trailing space, so line ends and outer white space do not count.
-        /// </summary>
-        private static bool sameText(string first, string second)
-        {
-            if (first == null || second == null)
-            {
-                return first == second;
-            }
-            return first.Replace("\r\n", "\n").Trim() == second.Replace("\r\n", "\n").Trim();
-        }
-
         private void showWarning(string message)
         {
             MessageBox.Show(this, message, "Template Editor Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        }
-
-        /// <summary>
-        /// The stored template with this id, from the list as last fetched.
-        /// </summary>
-        private Template findTemplate(int id)
-        {
-            foreach (Template template in ServiceUtil.CurrentServiceUtilInstance.QueryHelper.TemplateCollection)
-            {
-                if (template.id == id)
-                {
-                    return template;
-                }
-            }
-            return null;
         }
 
         /// <summary>
@@ -288,21 +260,12 @@ namespace DaltaLia.UI.ExcelForm
             }
             toSave.text = storedText;
             templateDesignControl1.Template = toSave;
+            // TemplateSaveAsForm reports a failure itself.
             templateDesignControl1.saveTemplate();
-
-            // The dialog does not tell whether it saved; the list fetched by saveTemplate does. A
-            // template cancelled in the dialog stays in Edit with its text.
-            Template stored = findTemplate(toSave.id);
-            if (stored == null || !sameText(stored.text, storedText) || stored.description != toSave.description)
-            {
-                templateSelectControl1.ChangeStatusText("The template has not been saved", 1);
-                return;
-            }
-            log.Info("Template " + toSave.id + " saved: " + toSave.description);
+            log.Info("Template " + toSave.id + " save requested: " + toSave.description);
             templateSelectControl1.EditRichTextBox(false);
             Mode = EditorMode.Browse;
             reloadTemplates(toSave.description);
-            templateSelectControl1.ChangeStatusText("Template '" + toSave.description + "' has been saved", 0);
         }
 
         /// <summary>
