@@ -4,17 +4,30 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Gateway
 {
     public class GatewayMsisdn
     {
+        public GatewayMsisdn()
+        {
+            Keyword = "";
+        }
+
         public string Msisdn { get; set; }
         public string Keyword { get; set; }
     }
 
     public class GatewayTemplate
     {
+        public GatewayTemplate()
+        {
+            Description = "";
+            Text = "";
+        }
+
         public int Id { get; set; }
         public string Description { get; set; }
         public string Text { get; set; }
@@ -32,11 +45,16 @@ namespace Gateway
     {
         public GatewayContact()
         {
-            Fields = new List<KeyValuePair<string, string>>();
+            Fields = new Dictionary<string, JToken>();
         }
 
+        [JsonIgnore]
         public int RowID { get; set; }
-        public List<KeyValuePair<string, string>> Fields { get; set; }
+        /// <summary>
+        /// Every key of the contact's object in the data file.
+        /// </summary>
+        [JsonExtensionData]
+        public IDictionary<string, JToken> Fields { get; set; }
     }
 
     public class GatewayAccount
@@ -46,6 +64,7 @@ namespace Gateway
             Msisdns = new List<GatewayMsisdn>();
             Templates = new List<GatewayTemplate>();
             Contacts = new List<GatewayContact>();
+            Password = "";
             ContactFolder = "Contacts";
             GroupID = 1;
         }
@@ -67,7 +86,8 @@ namespace Gateway
     }
 
     /// <summary>
-    /// The state of accounts at start. The data file is JSON:
+    /// The state of accounts at start. The data file is JSON, read by Newtonsoft.Json with its
+    /// case-insensitive names:
     /// {"users":[{"username","password","accountID","msisdns":[{"msisdn","keyword"}],
     /// "templates":[{"id","description","text"}],"contactFolder","groupID",
     /// "contacts":[{"displayname":"…","phone1":"…","email":"…"}]}]}; any other key is ignored.
@@ -79,6 +99,7 @@ namespace Gateway
             Accounts = new List<GatewayAccount>();
         }
 
+        [JsonProperty("users")]
         public List<GatewayAccount> Accounts { get; set; }
 
         /// <summary>
@@ -91,62 +112,19 @@ namespace Gateway
 
         public static GatewayData Load(string path)
         {
-            return Parse(File.ReadAllText(path, Encoding.UTF8));
-        }
-
-        public static GatewayData Parse(string json)
-        {
-            JsonObject root = Json.Parse(json) as JsonObject;
-            if (root == null)
-            {
-                throw new FormatException("The gateway data must be a JSON object with a \"users\" array.");
-            }
-            GatewayData data = new GatewayData();
+            GatewayData data = JsonConvert.DeserializeObject<GatewayData>(File.ReadAllText(path, Encoding.UTF8));
             int contactRowID = 1;
-            foreach (object item in root.GetArray("users"))
+            foreach (GatewayAccount account in data.Accounts)
             {
-                JsonObject user = item as JsonObject;
-                if (user == null || string.IsNullOrEmpty(user.GetString("username")))
+                if (string.IsNullOrEmpty(account.UserName))
                 {
                     throw new FormatException("Each user needs a \"username\".");
                 }
-                GatewayAccount account = new GatewayAccount();
-                account.UserName = user.GetString("username");
-                account.Password = user.GetString("password") ?? "";
-                account.AccountID = user.GetString("accountID") ?? (data.Accounts.Count + 1).ToString();
-                account.ContactFolder = user.GetString("contactFolder") ?? account.ContactFolder;
-                account.GroupID = user.GetInt("groupID", account.GroupID);
-                foreach (object m in user.GetArray("msisdns"))
+                account.AccountID = account.AccountID ?? (data.Accounts.IndexOf(account) + 1).ToString();
+                foreach (GatewayContact contact in account.Contacts)
                 {
-                    JsonObject msisdn = m as JsonObject;
-                    if (msisdn != null)
-                    {
-                        account.Msisdns.Add(new GatewayMsisdn { Msisdn = msisdn.GetString("msisdn"), Keyword = msisdn.GetString("keyword") ?? "" });
-                    }
+                    contact.RowID = contactRowID++;
                 }
-                foreach (object t in user.GetArray("templates"))
-                {
-                    JsonObject template = t as JsonObject;
-                    if (template != null)
-                    {
-                        account.Templates.Add(new GatewayTemplate { Id = template.GetInt("id", 0), Description = template.GetString("description") ?? "", Text = template.GetString("text") ?? "" });
-                    }
-                }
-                foreach (object c in user.GetArray("contacts"))
-                {
-                    JsonObject fields = c as JsonObject;
-                    if (fields == null)
-                    {
-                        continue;
-                    }
-                    GatewayContact contact = new GatewayContact { RowID = contactRowID++ };
-                    foreach (KeyValuePair<string, object> field in fields)
-                    {
-                        contact.Fields.Add(new KeyValuePair<string, string>(field.Key, fields.GetString(field.Key) ?? ""));
-                    }
-                    account.Contacts.Add(contact);
-                }
-                data.Accounts.Add(account);
             }
             return data;
         }
@@ -190,7 +168,6 @@ namespace Gateway
         /// The "deliverytime" parameter as sent (decoded), or null.
         /// </summary>
         public string DeliveryTime { get; set; }
-        public DateTime Received { get; set; }
         public List<RecipientStatus> Recipients { get; set; }
     }
 }

@@ -9,6 +9,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Gateway
 {
@@ -29,14 +31,14 @@ namespace Gateway
 
         private class Reply
         {
-            public Reply(int status, JsonObject body)
+            public Reply(int status, JObject body)
             {
                 Status = status;
                 Body = body;
             }
 
             public int Status { get; private set; }
-            public JsonObject Body { get; private set; }
+            public JObject Body { get; private set; }
         }
 
         private readonly object sync = new object();
@@ -102,11 +104,6 @@ namespace Gateway
         public TextWriter Output { get; set; }
 
         /// <summary>
-        /// Raised on the request's thread after a message was accepted.
-        /// </summary>
-        public event Action<AcceptedMessage> MessageAccepted;
-
-        /// <summary>
         /// A copy of the messages accepted so far, oldest first.
         /// </summary>
         public IList<AcceptedMessage> Messages
@@ -138,26 +135,6 @@ namespace Gateway
                     copy.Add(template.Copy());
                 }
                 return copy;
-            }
-        }
-
-        /// <summary>
-        /// Waits until at least count messages have been accepted in all; false on timeout.
-        /// </summary>
-        public bool WaitForMessages(int count, int timeoutMilliseconds)
-        {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
-            lock (sync)
-            {
-                while (messages.Count < count)
-                {
-                    int left = (int)(end - DateTime.UtcNow).TotalMilliseconds;
-                    if (left <= 0 || !Monitor.Wait(sync, left))
-                    {
-                        return messages.Count >= count;
-                    }
-                }
-                return true;
             }
         }
 
@@ -246,7 +223,9 @@ namespace Gateway
             }
             try
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(Json.Write(reply.Body));
+                // Compact, keys in the order added, every character outside ASCII escaped.
+                JsonSerializerSettings settings = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii };
+                byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply.Body, settings));
                 HttpListenerResponse response = context.Response;
                 response.StatusCode = reply.Status;
                 response.ContentType = "application/json";
@@ -277,20 +256,13 @@ namespace Gateway
             {
                 return Status(200, "DraroDor messaging gateway stand-in");
             }
-            if (segments[0] != "rest")
+            if (segments[0] != "rest" || segments.Count < 3)
             {
                 return Error(route, 404, "Not found: " + method + " " + path);
             }
-            // The older client (BaseRestService) appends "/rest" to a base that already ends in it.
-            bool older = segments.Count > 1 && segments[1] == "rest";
-            int first = older ? 2 : 1;
-            if (segments.Count < first + 2)
-            {
-                return Error(route, 404, "Not found: " + method + " " + path);
-            }
-            string version = segments[first];
-            string userName = segments[first + 1];
-            string tail = string.Join("/", segments.GetRange(first + 2, segments.Count - first - 2));
+            string version = segments[1];
+            string userName = segments[2];
+            string tail = string.Join("/", segments.GetRange(3, segments.Count - 3));
             string templateID = null;
             bool methodOK;
             if (tail == "" && (version == "v1" || version == "v2"))
@@ -370,7 +342,7 @@ namespace Gateway
                     case Route.TemplateDelete:
                         return DeleteTemplate(account, templateID);
                     case Route.Message:
-                        return AcceptMessage(account, form, !older);
+                        return AcceptMessage(account, form);
                     default:
                         return ListContacts(account, query);
                 }
@@ -379,7 +351,7 @@ namespace Gateway
 
         private Reply Login(GatewayAccount account)
         {
-            JsonObject body = new JsonObject();
+            JObject body = new JObject();
             body.Add("accountID", account.AccountID);
             body.Add("username", account.UserName);
             body.Add("status", StatusObject(200, "OK"));
@@ -399,16 +371,16 @@ namespace Gateway
 
         private Reply ListMsisdns(GatewayAccount account)
         {
-            List<JsonObject> list = new List<JsonObject>();
+            JArray list = new JArray();
             foreach (GatewayMsisdn msisdn in account.Msisdns)
             {
                 // Keys in the order DataContractJsonSerializer writes them (alphabetical).
-                JsonObject item = new JsonObject();
+                JObject item = new JObject();
                 item.Add("keyword", msisdn.Keyword);
                 item.Add("msisdn", msisdn.Msisdn);
                 list.Add(item);
             }
-            JsonObject body = new JsonObject();
+            JObject body = new JObject();
             body.Add("Msisdn", list);
             return new Reply(200, body);
         }
@@ -417,16 +389,16 @@ namespace Gateway
         {
             List<GatewayTemplate> sorted = new List<GatewayTemplate>(account.Templates);
             sorted.Sort((a, b) => a.Id.CompareTo(b.Id));
-            List<JsonObject> list = new List<JsonObject>();
+            JArray list = new JArray();
             foreach (GatewayTemplate template in sorted)
             {
-                JsonObject item = new JsonObject();
+                JObject item = new JObject();
                 item.Add("description", template.Description);
                 item.Add("id", template.Id);
                 item.Add("text", template.Text);
                 list.Add(item);
             }
-            JsonObject body = new JsonObject();
+            JObject body = new JObject();
             body.Add("template", list);
             return new Reply(200, body);
         }
@@ -461,10 +433,8 @@ namespace Gateway
             template.Text = text;
             Report("template " + template.Id + " " + done.ToLowerInvariant() + " for " + account.UserName + ": " + OneLine(description));
 
-            JsonObject body = StatusObject(200, done);
+            JObject body = StatusObject(200, done);
             body.Add("@r_id", template.Id);
-            body.Add("r_id", template.Id);
-            body.Add("@tx_id", 0);
             return new Reply(200, body);
         }
 
@@ -487,18 +457,14 @@ namespace Gateway
 
         /// <summary>
         /// Accepts one message for all its recipients. RalsaLiaClient URL-encodes message and
-        /// deliverytime before RestSharp form-encodes them, so they are decoded twice; the older
-        /// client (under /rest/rest) encodes them once.
+        /// deliverytime before RestSharp form-encodes them, so they are decoded twice.
         /// </summary>
-        private Reply AcceptMessage(GatewayAccount account, Dictionary<string, List<string>> form, bool decodeTwice)
+        private Reply AcceptMessage(GatewayAccount account, Dictionary<string, List<string>> form)
         {
             string text = First(form, "message");
             string deliveryTime = First(form, "deliverytime");
-            if (decodeTwice)
-            {
-                text = text == null ? null : WebUtility.UrlDecode(text);
-                deliveryTime = deliveryTime == null ? null : WebUtility.UrlDecode(deliveryTime);
-            }
+            text = text == null ? null : WebUtility.UrlDecode(text);
+            deliveryTime = deliveryTime == null ? null : WebUtility.UrlDecode(deliveryTime);
             if (string.IsNullOrWhiteSpace(text))
             {
                 return Error(Route.Message, 400, "Missing parameter [message]");
@@ -530,7 +496,6 @@ namespace Gateway
             message.LocalTransactionID = First(form, "tx_id");
             message.Text = text;
             message.DeliveryTime = string.IsNullOrWhiteSpace(deliveryTime) ? null : deliveryTime;
-            message.Received = DateTime.Now;
             int accepted = 0;
             foreach (string address in to)
             {
@@ -560,22 +525,9 @@ namespace Gateway
                     + " [" + recipient.Status + " " + recipient.Description + "]"
                     + (message.DeliveryTime == null ? "" : " at " + message.DeliveryTime) + ": " + OneLine(message.Text));
             }
-            Monitor.PulseAll(sync);
-            Action<AcceptedMessage> handler = MessageAccepted;
-            if (handler != null)
-            {
-                try
-                {
-                    handler(message);
-                }
-                catch (Exception)
-                {
-                    // A listener's failure is not the client's.
-                }
-            }
 
             string description = accepted == to.Count ? "Accepted" : "Accepted for " + accepted + " of " + to.Count + " recipients";
-            JsonObject body = new JsonObject();
+            JObject body = new JObject();
             body.Add("@transactionID", message.TransactionID);
             body.Add("status", StatusObject(201, description));
             return new Reply(200, body);
@@ -595,25 +547,25 @@ namespace Gateway
             }
             startIndex = Math.Max(0, startIndex);
             batchSize = batchSize < 1 ? 100 : Math.Min(batchSize, 1000);
-            List<JsonObject> page = new List<JsonObject>();
+            JArray page = new JArray();
             for (int i = startIndex; i < account.Contacts.Count && i < startIndex + batchSize; i++)
             {
                 GatewayContact contact = account.Contacts[i];
-                List<JsonObject> fields = new List<JsonObject>();
-                foreach (KeyValuePair<string, string> field in contact.Fields)
+                JArray fields = new JArray();
+                foreach (KeyValuePair<string, JToken> field in contact.Fields)
                 {
-                    JsonObject item = new JsonObject();
+                    JObject item = new JObject();
                     item.Add("@name", field.Key);
-                    item.Add("$", field.Value);
+                    item.Add("$", (string)field.Value ?? "");
                     fields.Add(item);
                 }
-                JsonObject entry = new JsonObject();
+                JObject entry = new JObject();
                 entry.Add("@rowID", contact.RowID);
                 entry.Add("@groupID", account.GroupID);
                 entry.Add("Field", fields);
                 page.Add(entry);
             }
-            JsonObject body = new JsonObject();
+            JObject body = new JObject();
             body.Add("name", account.ContactFolder);
             body.Add("@groupID", account.GroupID);
             body.Add("@totalRecords", account.Contacts.Count);
@@ -630,32 +582,32 @@ namespace Gateway
         /// </summary>
         private static Reply Error(Route route, int code, string description)
         {
-            JsonObject body;
+            JObject body;
             switch (route)
             {
                 case Route.Login:
-                    body = new JsonObject();
+                    body = new JObject();
                     body.Add("status", StatusObject(code, description));
                     break;
                 case Route.Message:
-                    body = new JsonObject();
+                    body = new JObject();
                     body.Add("@transactionID", 0);
                     body.Add("status", StatusObject(code, description));
                     break;
                 case Route.Msisdn:
                     body = StatusObject(code, description);
-                    body.Add("Msisdn", new List<JsonObject>());
+                    body.Add("Msisdn", new JArray());
                     break;
                 case Route.Templates:
                     body = StatusObject(code, description);
-                    body.Add("template", new List<JsonObject>());
+                    body.Add("template", new JArray());
                     break;
                 case Route.Contacts:
                     body = StatusObject(code, description);
                     body.Add("@totalRecords", 0);
                     body.Add("@startIndex", 0);
                     body.Add("@batchSize", 0);
-                    body.Add("ContactDetails", new List<JsonObject>());
+                    body.Add("ContactDetails", new JArray());
                     break;
                 default:
                     body = StatusObject(code, description);
@@ -669,9 +621,9 @@ namespace Gateway
             return new Reply(code, StatusObject(code, description));
         }
 
-        private static JsonObject StatusObject(int code, string description)
+        private static JObject StatusObject(int code, string description)
         {
-            JsonObject status = new JsonObject();
+            JObject status = new JObject();
             status.Add("@description", description);
             status.Add("$", code);
             return status;
@@ -741,16 +693,12 @@ namespace Gateway
         }
 
         /// <summary>
-        /// Reads a query string or an application/x-www-form-urlencoded body. A leading '?' is
-        /// skipped (the older client's form bodies start with one); a repeated key keeps every value.
+        /// Reads a query string or an application/x-www-form-urlencoded body; a repeated key keeps
+        /// every value.
         /// </summary>
         private static Dictionary<string, List<string>> ParseForm(string text)
         {
             Dictionary<string, List<string>> values = new Dictionary<string, List<string>>();
-            if (text.StartsWith("?", StringComparison.Ordinal))
-            {
-                text = text.Substring(1);
-            }
             foreach (string pair in text.Split('&'))
             {
                 if (pair.Length == 0)

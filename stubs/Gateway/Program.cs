@@ -3,7 +3,7 @@
 // messages with a status per recipient, contact folder paging). It serves the contract that the
 // client code implies, on http://127.0.0.1:PORT/rest, keeping its state in memory from a data
 // file of users (gateway-data.json). Point the add-in at it with ACTIVE_CONNECTION =
-// http://127.0.0.1:PORT (see README.md beside this file).
+// http://127.0.0.1:PORT (see README.md at the root of the project).
 //
 //   mono stubs/Gateway/bin/Debug/net48/Gateway.exe [PORT [DATAFILE]]
 //
