@@ -7,15 +7,15 @@
 // Behaviour:
 // - Tables map public instance properties that have a getter and a setter and no [Ignore]; the column
 //   name is [Column(name)] or the property name, the table name [Table(name)] or the class name.
-// - CreateTable<T> is CREATE TABLE IF NOT EXISTS; on an existing table it adds the columns that are
-//   missing. Column types come from the .NET type (integer, float, varchar, datetime, blob).
+// - CreateTable<T> is CREATE TABLE IF NOT EXISTS. Column types come from the .NET type (integer,
+//   float, varchar, datetime).
 // - Insert leaves an [AutoIncrement] primary key out and writes the new id back into the object.
 // - Query<T> maps result columns to the mapped column names case-insensitively; extra columns are
 //   ignored, NULL into a value type gives its default, numbers are converted, DateTime is parsed from
-//   text (or ticks).
-// - DateTime is stored as text "yyyy-MM-dd HH:mm:ss" (so comparisons with datetime('now', ...) work),
-//   or as ticks when the connection is opened with storeDateTimeAsTicks true.
-// - SQL takes '?' placeholders bound to the args in order ('?NNN' binds the NNN-th argument).
+//   text.
+// - DateTime is stored as text "yyyy-MM-dd HH:mm:ss" (so comparisons with datetime('now', ...) work);
+//   the add-in always opens its connections with storeDateTimeAsTicks false.
+// - SQL takes '?' placeholders bound to the args in order.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -95,19 +95,16 @@ namespace SQLite.Net.Attributes
 namespace SQLite.Net
 {
     /// <summary>
-    /// A database path and how DateTime values are stored.
+    /// A database path (DateTime values are stored as text, see above).
     /// </summary>
     public class SQLiteConnectionString
     {
         public SQLiteConnectionString(string databasePath, bool storeDateTimeAsTicks)
         {
             DatabasePath = databasePath;
-            StoreDateTimeAsTicks = storeDateTimeAsTicks;
         }
 
         public string DatabasePath { get; private set; }
-
-        public bool StoreDateTimeAsTicks { get; private set; }
     }
 
     /// <summary>
@@ -127,17 +124,15 @@ namespace SQLite.Net
 
         /// <summary>
         /// Opens (creating if needed) the database file. Throws if it cannot be opened.
+        /// DateTime values are stored as text, whatever storeDateTimeAsTicks says.
         /// </summary>
-        public SQLiteConnection(ISQLitePlatform platform, string databasePath, bool storeDateTimeAsTicks = true)
+        public SQLiteConnection(ISQLitePlatform platform, string databasePath, bool storeDateTimeAsTicks)
         {
             if (databasePath == null)
             {
                 throw new ArgumentNullException("databasePath");
             }
             EnsureInitialized();
-            Platform = platform;
-            DatabasePath = databasePath;
-            StoreDateTimeAsTicks = storeDateTimeAsTicks;
 
             SqliteConnectionStringBuilder builder = new SqliteConnectionStringBuilder();
             // The Win32 platform takes Windows paths; where '/' separates folders, '\\' becomes '/'.
@@ -148,12 +143,6 @@ namespace SQLite.Net
             connection = new SqliteConnection(builder.ToString());
             connection.Open();
         }
-
-        public ISQLitePlatform Platform { get; private set; }
-
-        public string DatabasePath { get; private set; }
-
-        public bool StoreDateTimeAsTicks { get; private set; }
 
         /// <summary>
         /// Loads the native SQLite library once per process.
@@ -256,48 +245,24 @@ namespace SQLite.Net
         }
 
         /// <summary>
-        /// Creates the table of T if it does not exist; adds missing columns to an existing one.
+        /// Creates the table of T if it does not exist.
         /// </summary>
         public int CreateTable<T>()
         {
             CheckOpen();
             TableMapping mapping = TableMapping.Get(typeof(T));
-            List<string> existing = new List<string>();
-            using (SqliteCommand command = CreateCommand("PRAGMA table_info(" + Quote(mapping.TableName) + ")", null))
-            using (SqliteDataReader reader = command.ExecuteReader())
+            StringBuilder sb = new StringBuilder();
+            sb.Append("CREATE TABLE IF NOT EXISTS ").Append(Quote(mapping.TableName)).Append(" (");
+            for (int i = 0; i < mapping.Columns.Count; i++)
             {
-                while (reader.Read())
+                if (i > 0)
                 {
-                    existing.Add(reader.GetString(1));
+                    sb.Append(", ");
                 }
+                sb.Append(ColumnDeclaration(mapping.Columns[i]));
             }
-
-            if (existing.Count == 0)
-            {
-                StringBuilder sb = new StringBuilder();
-                sb.Append("CREATE TABLE IF NOT EXISTS ").Append(Quote(mapping.TableName)).Append(" (");
-                for (int i = 0; i < mapping.Columns.Count; i++)
-                {
-                    if (i > 0)
-                    {
-                        sb.Append(", ");
-                    }
-                    sb.Append(ColumnDeclaration(mapping.Columns[i], true));
-                }
-                sb.Append(")");
-                Execute(sb.ToString());
-                return 1;
-            }
-
-            foreach (ColumnMapping column in mapping.Columns)
-            {
-                if (!existing.Exists(name => string.Equals(name, column.Name, StringComparison.OrdinalIgnoreCase)))
-                {
-                    // SQLite can't add a PRIMARY KEY or UNIQUE column to an existing table.
-                    Execute("ALTER TABLE " + Quote(mapping.TableName) + " ADD COLUMN " + ColumnDeclaration(column, false));
-                }
-            }
-            return 0;
+            sb.Append(")");
+            return Execute(sb.ToString());
         }
 
         public int DropTable<T>()
@@ -513,56 +478,40 @@ namespace SQLite.Net
             return mapping.PrimaryKey;
         }
 
-        private string ColumnDeclaration(ColumnMapping column, bool withConstraints)
+        private static string ColumnDeclaration(ColumnMapping column)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(Quote(column.Name)).Append(' ').Append(SqlType(column.Property.PropertyType));
-            if (withConstraints)
+            if (column.IsPrimaryKey)
             {
-                if (column.IsPrimaryKey)
+                sb.Append(" PRIMARY KEY");
+                if (column.IsAutoIncrement)
                 {
-                    sb.Append(" PRIMARY KEY");
-                    if (column.IsAutoIncrement)
-                    {
-                        sb.Append(" AUTOINCREMENT");
-                    }
-                    sb.Append(" NOT NULL");
+                    sb.Append(" AUTOINCREMENT");
                 }
-                else if (column.IsUnique)
-                {
-                    sb.Append(" UNIQUE");
-                }
+                sb.Append(" NOT NULL");
+            }
+            else if (column.IsUnique)
+            {
+                sb.Append(" UNIQUE");
             }
             return sb.ToString();
         }
 
-        private string SqlType(Type type)
+        private static string SqlType(Type type)
         {
             Type t = Nullable.GetUnderlyingType(type) ?? type;
-            if (t.IsEnum || t == typeof(bool) || t == typeof(byte) || t == typeof(sbyte) || t == typeof(short) || t == typeof(ushort)
-                || t == typeof(int) || t == typeof(uint) || t == typeof(long) || t == typeof(ulong))
+            if (t == typeof(int) || t == typeof(long))
             {
                 return "integer";
             }
-            if (t == typeof(float) || t == typeof(double) || t == typeof(decimal))
+            if (t == typeof(double))
             {
                 return "float";
             }
-            if (t == typeof(DateTime) || t == typeof(DateTimeOffset))
+            if (t == typeof(DateTime))
             {
-                return StoreDateTimeAsTicks ? "bigint" : "datetime";
-            }
-            if (t == typeof(TimeSpan))
-            {
-                return "bigint";
-            }
-            if (t == typeof(byte[]))
-            {
-                return "blob";
-            }
-            if (t == typeof(Guid))
-            {
-                return "varchar(36)";
+                return "datetime";
             }
             return "varchar";
         }
@@ -584,50 +533,20 @@ namespace SQLite.Net
             command.CommandText = Placeholders.Rewrite(query, count);
             for (int i = 0; i < count; i++)
             {
-                command.Parameters.AddWithValue(Placeholders.Name(i + 1), ValueConverter.ToDatabase(args[i], StoreDateTimeAsTicks));
+                command.Parameters.AddWithValue(Placeholders.Name(i + 1), ValueConverter.ToDatabase(args[i]));
             }
             return command;
         }
     }
 
     /// <summary>
-    /// A connection meant to be shared between threads: Lock() serialises its use.
+    /// The connection that SQLiteAsyncConnection's factory makes.
     /// </summary>
     public class SQLiteConnectionWithLock : SQLiteConnection
     {
-        private readonly object lockPoint = new object();
-
         public SQLiteConnectionWithLock(ISQLitePlatform sqlitePlatform, SQLiteConnectionString connectionString)
-            : base(sqlitePlatform, connectionString.DatabasePath, connectionString.StoreDateTimeAsTicks)
+            : base(sqlitePlatform, connectionString.DatabasePath, false)
         {
-        }
-
-        /// <summary>
-        /// Holds the connection for the calling thread until the result is disposed.
-        /// </summary>
-        public IDisposable Lock()
-        {
-            return new LockHolder(lockPoint);
-        }
-
-        private sealed class LockHolder : IDisposable
-        {
-            private object lockPoint;
-
-            public LockHolder(object lockPoint)
-            {
-                this.lockPoint = lockPoint;
-                System.Threading.Monitor.Enter(lockPoint);
-            }
-
-            public void Dispose()
-            {
-                if (lockPoint != null)
-                {
-                    System.Threading.Monitor.Exit(lockPoint);
-                    lockPoint = null;
-                }
-            }
         }
     }
 
@@ -723,7 +642,7 @@ namespace SQLite.Net
             "yyyy-MM-dd"
         };
 
-        public static object ToDatabase(object value, bool dateTimeAsTicks)
+        public static object ToDatabase(object value)
         {
             if (value == null)
             {
@@ -731,51 +650,13 @@ namespace SQLite.Net
             }
             if (value is DateTime)
             {
-                DateTime date = (DateTime)value;
-                if (dateTimeAsTicks)
-                {
-                    return date.Ticks;
-                }
-                return date.ToString(SQLiteConnection.DateTimeFormat, CultureInfo.InvariantCulture);
-            }
-            if (value is DateTimeOffset)
-            {
-                DateTimeOffset date = (DateTimeOffset)value;
-                if (dateTimeAsTicks)
-                {
-                    return date.UtcTicks;
-                }
-                return date.UtcDateTime.ToString(SQLiteConnection.DateTimeFormat, CultureInfo.InvariantCulture);
-            }
-            if (value is bool)
-            {
-                return (bool)value ? 1L : 0L;
-            }
-            if (value is Enum)
-            {
-                return Convert.ToInt64(value, CultureInfo.InvariantCulture);
-            }
-            if (value is decimal || value is float)
-            {
-                return Convert.ToDouble(value, CultureInfo.InvariantCulture);
-            }
-            if (value is TimeSpan)
-            {
-                return ((TimeSpan)value).Ticks;
-            }
-            if (value is Guid || value is char)
-            {
-                return value.ToString();
-            }
-            if (value is uint || value is ushort || value is sbyte || value is byte || value is ulong)
-            {
-                return Convert.ToInt64(value, CultureInfo.InvariantCulture);
+                return ((DateTime)value).ToString(SQLiteConnection.DateTimeFormat, CultureInfo.InvariantCulture);
             }
             return value;
         }
 
         /// <summary>
-        /// raw is null (for NULL), long, double, string or byte[].
+        /// raw is null (for NULL), long, double or string.
         /// </summary>
         public static object FromDatabase(object raw, Type targetType)
         {
@@ -786,89 +667,17 @@ namespace SQLite.Net
             {
                 return nullable ? null : Activator.CreateInstance(targetType);
             }
-            if (t.IsInstanceOfType(raw) && t != typeof(object))
-            {
-                return raw;
-            }
-            if (t == typeof(object))
+            if (t.IsInstanceOfType(raw))
             {
                 return raw;
             }
             if (t == typeof(string))
             {
-                if (raw is byte[])
-                {
-                    return Encoding.UTF8.GetString((byte[])raw);
-                }
                 return Convert.ToString(raw, CultureInfo.InvariantCulture);
             }
-            if (t == typeof(DateTime))
+            if (t == typeof(DateTime) && raw is string)
             {
-                string text = raw as string;
-                if (text != null)
-                {
-                    return ParseDate(text.Trim());
-                }
-                if (raw is double)
-                {
-                    // A julianday() value.
-                    return new DateTime(1858, 11, 17).AddDays((double)raw - 2400000.5);
-                }
-                return new DateTime(Convert.ToInt64(raw, CultureInfo.InvariantCulture));
-            }
-            if (t == typeof(DateTimeOffset))
-            {
-                string text = raw as string;
-                if (text != null)
-                {
-                    return new DateTimeOffset(DateTime.SpecifyKind(ParseDate(text.Trim()), DateTimeKind.Utc));
-                }
-                return new DateTimeOffset(Convert.ToInt64(raw, CultureInfo.InvariantCulture), TimeSpan.Zero);
-            }
-            if (t == typeof(TimeSpan))
-            {
-                string text = raw as string;
-                if (text != null)
-                {
-                    return TimeSpan.Parse(text, CultureInfo.InvariantCulture);
-                }
-                return new TimeSpan(Convert.ToInt64(raw, CultureInfo.InvariantCulture));
-            }
-            if (t == typeof(bool))
-            {
-                string text = raw as string;
-                if (text != null)
-                {
-                    bool parsed;
-                    if (bool.TryParse(text.Trim(), out parsed))
-                    {
-                        return parsed;
-                    }
-                    return Convert.ToDouble(text, CultureInfo.InvariantCulture) != 0;
-                }
-                return Convert.ToDouble(raw, CultureInfo.InvariantCulture) != 0;
-            }
-            if (t == typeof(Guid))
-            {
-                return raw is byte[] ? new Guid((byte[])raw) : new Guid(Convert.ToString(raw, CultureInfo.InvariantCulture));
-            }
-            if (t.IsEnum)
-            {
-                string text = raw as string;
-                if (text != null)
-                {
-                    long number;
-                    if (!long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-                    {
-                        return Enum.Parse(t, text, true);
-                    }
-                    return Enum.ToObject(t, number);
-                }
-                return Enum.ToObject(t, Convert.ToInt64(raw, CultureInfo.InvariantCulture));
-            }
-            if (t == typeof(byte[]))
-            {
-                return raw is string ? Encoding.UTF8.GetBytes((string)raw) : raw;
+                return ParseDate(((string)raw).Trim());
             }
             if (IsInteger(t) && raw is double)
             {
@@ -885,8 +694,7 @@ namespace SQLite.Net
 
         private static bool IsInteger(Type t)
         {
-            return t == typeof(int) || t == typeof(long) || t == typeof(short) || t == typeof(byte)
-                || t == typeof(uint) || t == typeof(ulong) || t == typeof(ushort) || t == typeof(sbyte);
+            return t == typeof(int) || t == typeof(long);
         }
 
         private static DateTime ParseDate(string text)
@@ -895,11 +703,6 @@ namespace SQLite.Net
             if (DateTime.TryParseExact(text, dateFormats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out date))
             {
                 return date;
-            }
-            long ticks;
-            if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks))
-            {
-                return new DateTime(ticks);
             }
             return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces);
         }
@@ -965,27 +768,12 @@ namespace SQLite.Net
                 }
                 else if (c == '?')
                 {
-                    int j = i + 1;
-                    while (j < sql.Length && char.IsDigit(sql[j]))
-                    {
-                        j++;
-                    }
-                    int position;
-                    if (j > i + 1)
-                    {
-                        position = int.Parse(sql.Substring(i + 1, j - i - 1), CultureInfo.InvariantCulture);
-                        next = Math.Max(next, position);
-                    }
-                    else
-                    {
-                        position = ++next;
-                    }
-                    if (position > argumentCount)
+                    if (++next > argumentCount)
                     {
                         throw new ArgumentException("The SQL has more '?' placeholders than arguments: " + sql);
                     }
-                    sb.Append(Name(position));
-                    i = j;
+                    sb.Append(Name(next));
+                    i++;
                 }
                 else
                 {
