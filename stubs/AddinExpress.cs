@@ -37,7 +37,6 @@ namespace AddinExpress.MSO
 
     public enum ADXRibbonXControlSize
     {
-        Regular = 0,
         RibbonXControlSizeLarge = 1
     }
 
@@ -59,20 +58,6 @@ namespace AddinExpress.MSO
     /// </summary>
     public class ADXHostBeforeActionEventArgs : EventArgs
     {
-        public ADXHostBeforeActionEventArgs()
-        {
-        }
-
-        public ADXHostBeforeActionEventArgs(object hostObject)
-        {
-            HostObject = hostObject;
-        }
-
-        /// <summary>
-        /// The object the action is about (the workbook), if the host gives one.
-        /// </summary>
-        public object HostObject { get; private set; }
-
         public bool Cancel { get; set; }
     }
 
@@ -198,14 +183,9 @@ namespace AddinExpress.MSO
     /// </summary>
     public abstract class ADXRibbonControl : Component, IRibbonControl
     {
-        protected ADXRibbonControl()
+        protected ADXRibbonControl(IContainer container)
         {
             Visible = true;
-        }
-
-        protected ADXRibbonControl(IContainer container)
-            : this()
-        {
             if (container != null)
             {
                 container.Add(this);
@@ -230,10 +210,6 @@ namespace AddinExpress.MSO
     {
         private readonly ADXRibbonControlCollection controls = new ADXRibbonControlCollection();
 
-        public ADXRibbonTab()
-        {
-        }
-
         public ADXRibbonTab(IContainer container)
             : base(container)
         {
@@ -252,10 +228,6 @@ namespace AddinExpress.MSO
     public class ADXRibbonGroup : ADXRibbonControl
     {
         private readonly ADXRibbonControlCollection controls = new ADXRibbonControlCollection();
-
-        public ADXRibbonGroup()
-        {
-        }
 
         public ADXRibbonGroup(IContainer container)
             : base(container)
@@ -282,11 +254,6 @@ namespace AddinExpress.MSO
 
     public class ADXRibbonButton : ADXRibbonControl
     {
-        public ADXRibbonButton()
-        {
-            Image = -1;
-        }
-
         public ADXRibbonButton(IContainer container)
             : base(container)
         {
@@ -313,32 +280,20 @@ namespace AddinExpress.MSO
         public ADXRibbonXControlSize Size { get; set; }
 
         /// <summary>
-        /// Host: the user clicked the button.
+        /// Host: the user clicked the button (pressed, the toggle state, is false for a plain button).
         /// </summary>
         public void RaiseClick()
-        {
-            RaiseClick(false);
-        }
-
-        /// <summary>
-        /// Host: the user clicked the button (pressed is the toggle state, false for a plain button).
-        /// </summary>
-        public void RaiseClick(bool pressed)
         {
             ADXRibbonOnAction_EventHandler handler = OnClick;
             if (handler != null)
             {
-                handler(this, this, pressed);
+                handler(this, this, false);
             }
         }
     }
 
     public class ADXRibbonSeparator : ADXRibbonControl
     {
-        public ADXRibbonSeparator()
-        {
-        }
-
         public ADXRibbonSeparator(IContainer container)
             : base(container)
         {
@@ -347,10 +302,6 @@ namespace AddinExpress.MSO
 
     public class ADXKeyboardShortcut : Component
     {
-        public ADXKeyboardShortcut()
-        {
-        }
-
         public ADXKeyboardShortcut(IContainer container)
         {
             if (container != null)
@@ -386,10 +337,6 @@ namespace AddinExpress.MSO
     /// </summary>
     public class ADXExcelAppEvents : Component
     {
-        public ADXExcelAppEvents()
-        {
-        }
-
         public ADXExcelAppEvents(IContainer container)
         {
             if (container != null)
@@ -424,16 +371,6 @@ namespace AddinExpress.MSO
             {
                 handler(this, e);
             }
-        }
-
-        /// <summary>
-        /// Host: the workbook is about to close; returns true when a handler cancelled the close.
-        /// </summary>
-        public bool RaiseWorkbookBeforeClose()
-        {
-            ADXHostBeforeActionEventArgs e = new ADXHostBeforeActionEventArgs();
-            RaiseWorkbookBeforeClose(e);
-            return e.Cancel;
         }
     }
 }

@@ -11,9 +11,10 @@
 //   small indexer object: sheet.Range["A1"] and sheet.Range["A1", "B3"] work as in Excel.
 // - Value2 gives what Excel gives: null for an empty cell, a double for a number (a date is its OLE
 //   Automation serial, with NumberFormat "m/d/yyyy" or "m/d/yyyy h:mm"), a string for text, a bool,
-//   and a 1-based object[,] for a range of more than one cell.
+//   and a 1-based object[,] for a range of more than one cell. Value2 and NumberFormat are read-only
+//   here: the host fills the cells with Worksheet.SetCell.
+// - get_Address gives A1 style only, without the sheet name.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -24,8 +25,7 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlReferenceStyle
     {
-        xlA1 = 1,
-        xlR1C1 = -4150
+        xlA1 = 1
     }
 
     /// <summary>
@@ -56,14 +56,8 @@ namespace Microsoft.Office.Interop.Excel
         private Worksheet activeSheet;
 
         public ExcelApplication()
-            : this("16.0")
         {
-        }
-
-        public ExcelApplication(string version)
-        {
-            Version = version;
-            worksheets = new Sheets(this);
+            worksheets = new Sheets();
         }
 
         /// <summary>
@@ -73,7 +67,10 @@ namespace Microsoft.Office.Interop.Excel
         /// </summary>
         public event ExcelSelectionChangeHandler SheetSelectionChange;
 
-        public string Version { get; set; }
+        public string Version
+        {
+            get { return "16.0"; }
+        }
 
         public object ActiveSheet
         {
@@ -112,18 +109,6 @@ namespace Microsoft.Office.Interop.Excel
             return sheet;
         }
 
-        /// <summary>
-        /// Makes the sheet the active sheet.
-        /// </summary>
-        public void Activate(Worksheet sheet)
-        {
-            if (sheet == null || sheet.Application != this)
-            {
-                throw new ArgumentException("The sheet does not belong to this application.", "sheet");
-            }
-            activeSheet = sheet;
-        }
-
         internal void OnSelect(Range range)
         {
             activeSheet = range.Worksheet;
@@ -137,56 +122,30 @@ namespace Microsoft.Office.Interop.Excel
     }
 
     /// <summary>
-    /// The worksheets of the application, indexed by name or by 1-based position.
+    /// The worksheets of the application, indexed by name.
     /// </summary>
-    public class Sheets : IEnumerable
+    public class Sheets
     {
         private readonly List<Worksheet> list = new List<Worksheet>();
-        private readonly ExcelApplication application;
 
-        internal Sheets(ExcelApplication application)
+        internal Sheets()
         {
-            this.application = application;
-        }
-
-        public int Count
-        {
-            get { return list.Count; }
         }
 
         /// <summary>
-        /// A name (case-insensitive, as in Excel) or a 1-based number. An unknown sheet throws, as
-        /// Excel does.
+        /// A name (case-insensitive, as in Excel). An unknown sheet throws, as Excel does.
         /// </summary>
         public object this[object Index]
         {
             get
             {
-                Worksheet sheet = null;
-                string name = Index as string;
-                if (name != null)
-                {
-                    sheet = Find(name);
-                }
-                else if (Index is IConvertible)
-                {
-                    int position = Convert.ToInt32(Index, CultureInfo.InvariantCulture);
-                    if (position >= 1 && position <= list.Count)
-                    {
-                        sheet = list[position - 1];
-                    }
-                }
+                Worksheet sheet = Find(Index as string);
                 if (sheet == null)
                 {
                     throw new COMException("Invalid index.", unchecked((int)0x8002000B));
                 }
                 return sheet;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return list.GetEnumerator();
         }
 
         internal Worksheet Find(string name)
@@ -334,15 +293,6 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// Host: sets a cell by address, e.g. SetCell("B2", 42.0).
-        /// </summary>
-        public void SetCell(string address, object value, string numberFormat = null)
-        {
-            Range range = get_Range(address);
-            SetCell(range.Row, range.Column, value, numberFormat);
-        }
-
-        /// <summary>
         /// Host: the cell's Value2 (null when empty).
         /// </summary>
         public object GetCell(int row, int column)
@@ -424,25 +374,6 @@ namespace Microsoft.Office.Interop.Excel
                 Math.Abs(lastRow - row) + 1, Math.Abs(lastColumn - column) + 1);
             range.Select();
             return range;
-        }
-
-        internal Cell GetCellObject(int row, int column)
-        {
-            Cell cell;
-            cells.TryGetValue(Key(row, column), out cell);
-            return cell;
-        }
-
-        internal Cell GetOrCreateCell(int row, int column)
-        {
-            long key = Key(row, column);
-            Cell cell;
-            if (!cells.TryGetValue(key, out cell))
-            {
-                cell = new Cell();
-                cells[key] = cell;
-            }
-            return cell;
         }
 
         private static long Key(int row, int column)
@@ -553,7 +484,6 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>
         /// A scalar for one cell (null when empty); a 1-based object[rows, columns] for more.
-        /// Setting a scalar fills every cell; setting an array fills cell by cell.
         /// </summary>
         public object Value2
         {
@@ -573,50 +503,14 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 return values;
             }
-            set
-            {
-                Array array = value as Array;
-                if (array != null && array.Rank == 2)
-                {
-                    int rowBase = array.GetLowerBound(0);
-                    int columnBase = array.GetLowerBound(1);
-                    for (int r = 0; r < RowCount && r < array.GetLength(0); r++)
-                    {
-                        for (int c = 0; c < ColumnCount && c < array.GetLength(1); c++)
-                        {
-                            SetValueKeepingFormat(Row + r, Column + c, array.GetValue(rowBase + r, columnBase + c));
-                        }
-                    }
-                    return;
-                }
-                for (int r = 0; r < RowCount; r++)
-                {
-                    for (int c = 0; c < ColumnCount; c++)
-                    {
-                        SetValueKeepingFormat(Row + r, Column + c, value);
-                    }
-                }
-            }
         }
 
         /// <summary>
-        /// The number format of the top-left cell ("General" unless set). Setting applies it to all
-        /// cells.
+        /// The number format of the top-left cell ("General" unless set).
         /// </summary>
         public object NumberFormat
         {
             get { return sheet.GetNumberFormat(Row, Column); }
-            set
-            {
-                string format = Convert.ToString(value, CultureInfo.InvariantCulture) ?? Worksheet.GeneralFormat;
-                for (int r = 0; r < RowCount; r++)
-                {
-                    for (int c = 0; c < ColumnCount; c++)
-                    {
-                        sheet.GetOrCreateCell(Row + r, Column + c).NumberFormat = format;
-                    }
-                }
-            }
         }
 
         /// <summary>
@@ -630,42 +524,19 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>
         /// "$A$1:$B$3" ("$A$1" for one cell). RowAbsolute / ColumnAbsolute false drop the "$" before
-        /// the row / column (missing means true). xlR1C1 gives "R1C1:R3C2", relative parts as offsets
-        /// from RelativeTo (or A1). External true prefixes "[Book1]Sheet!".
+        /// the row / column (missing means true). The other arguments are taken as the callers pass
+        /// them (A1 style, no sheet name) and not read.
         /// </summary>
         public string get_Address(object RowAbsolute = null, object ColumnAbsolute = null, XlReferenceStyle ReferenceStyle = XlReferenceStyle.xlA1, object External = null, object RelativeTo = null)
         {
             bool rowAbsolute = Flag(RowAbsolute, true);
             bool columnAbsolute = Flag(ColumnAbsolute, true);
-            bool external = Flag(External, false);
-            Range relativeTo = RelativeTo as Range;
-            int baseRow = relativeTo != null ? relativeTo.Row : 1;
-            int baseColumn = relativeTo != null ? relativeTo.Column : 1;
-
-            StringBuilder sb = new StringBuilder();
-            if (external)
+            string address = CellAddress.FormatA1(Row, Column, rowAbsolute, columnAbsolute);
+            if (Count > 1)
             {
-                sb.Append("[Book1]").Append(sheet.Name).Append('!');
+                address += ":" + CellAddress.FormatA1(Row + RowCount - 1, Column + ColumnCount - 1, rowAbsolute, columnAbsolute);
             }
-            int lastRow = Row + RowCount - 1;
-            int lastColumn = Column + ColumnCount - 1;
-            if (ReferenceStyle == XlReferenceStyle.xlR1C1)
-            {
-                sb.Append(CellAddress.FormatR1C1(Row, Column, rowAbsolute, columnAbsolute, baseRow, baseColumn));
-                if (Count > 1)
-                {
-                    sb.Append(':').Append(CellAddress.FormatR1C1(lastRow, lastColumn, rowAbsolute, columnAbsolute, baseRow, baseColumn));
-                }
-            }
-            else
-            {
-                sb.Append(CellAddress.FormatA1(Row, Column, rowAbsolute, columnAbsolute));
-                if (Count > 1)
-                {
-                    sb.Append(':').Append(CellAddress.FormatA1(lastRow, lastColumn, rowAbsolute, columnAbsolute));
-                }
-            }
-            return sb.ToString();
+            return address;
         }
 
         /// <summary>
@@ -674,18 +545,6 @@ namespace Microsoft.Office.Interop.Excel
         public string get_AddressLocal(object RowAbsolute = null, object ColumnAbsolute = null, XlReferenceStyle ReferenceStyle = XlReferenceStyle.xlA1, object External = null, object RelativeTo = null)
         {
             return get_Address(RowAbsolute, ColumnAbsolute, ReferenceStyle, External, RelativeTo);
-        }
-
-        public override string ToString()
-        {
-            return sheet.Name + "!" + get_Address();
-        }
-
-        private void SetValueKeepingFormat(int row, int column, object value)
-        {
-            Cell cell = sheet.GetCellObject(row, column);
-            string format = cell != null && cell.NumberFormat != Worksheet.GeneralFormat ? cell.NumberFormat : null;
-            sheet.SetCell(row, column, value, format);
         }
 
         private static bool Flag(object value, bool missing)
@@ -705,9 +564,9 @@ namespace Microsoft.Office.Interop.Excel
     }
 
     /// <summary>
-    /// A1 address parsing and formatting.
+    /// A1 address parsing and formatting; the host names its grid's columns with ColumnName.
     /// </summary>
-    internal static class CellAddress
+    public static class CellAddress
     {
         public static void ParseArea(string text, out int top, out int left, out int bottom, out int right)
         {
@@ -793,18 +652,6 @@ namespace Microsoft.Office.Interop.Excel
         public static string FormatA1(int row, int column, bool rowAbsolute, bool columnAbsolute)
         {
             return (columnAbsolute ? "$" : "") + ColumnName(column) + (rowAbsolute ? "$" : "") + row.ToString(CultureInfo.InvariantCulture);
-        }
-
-        public static string FormatR1C1(int row, int column, bool rowAbsolute, bool columnAbsolute, int baseRow, int baseColumn)
-        {
-            string r = rowAbsolute ? "R" + row.ToString(CultureInfo.InvariantCulture) : Relative("R", row - baseRow);
-            string c = columnAbsolute ? "C" + column.ToString(CultureInfo.InvariantCulture) : Relative("C", column - baseColumn);
-            return r + c;
-        }
-
-        private static string Relative(string letter, int offset)
-        {
-            return offset == 0 ? letter : letter + "[" + offset.ToString(CultureInfo.InvariantCulture) + "]";
         }
 
         private static Exception BadAddress()
