@@ -23,12 +23,8 @@ namespace Jitbit.Utils
         /// <param name="columnSeparator">Separator between fields, e.g. "," or ";".</param>
         /// <param name="includeColumnSeparatorDefinitionPreamble">When true the file starts with a
         /// "sep=," line, which tells Excel the separator.</param>
-        public CsvExport(string columnSeparator = ",", bool includeColumnSeparatorDefinitionPreamble = true)
+        public CsvExport(string columnSeparator, bool includeColumnSeparatorDefinitionPreamble)
         {
-            if (string.IsNullOrEmpty(columnSeparator))
-            {
-                throw new ArgumentException("The column separator must not be empty.", "columnSeparator");
-            }
             this.columnSeparator = columnSeparator;
             this.includeColumnSeparatorDefinitionPreamble = includeColumnSeparatorDefinitionPreamble;
         }
@@ -65,16 +61,11 @@ namespace Jitbit.Utils
         /// file written.
         /// </summary>
         /// <param name="path">File to write.</param>
-        /// <param name="append">True adds the rows to the end of an existing file (without a second
-        /// "sep=" line); false replaces the file.</param>
+        /// <param name="append">Always false here: the file is replaced.</param>
         public string ExportToFile(string path, bool append)
         {
             string fullPath = Path.GetFullPath(path);
-            bool writePreamble = includeColumnSeparatorDefinitionPreamble && !(append && File.Exists(fullPath) && new FileInfo(fullPath).Length > 0);
-            using (StreamWriter writer = new StreamWriter(fullPath, append, new UTF8Encoding(false)))
-            {
-                writer.Write(Export(writePreamble));
-            }
+            File.WriteAllText(fullPath, Export(), new UTF8Encoding(false));
             return fullPath;
         }
 
@@ -89,10 +80,10 @@ namespace Jitbit.Utils
             }
         }
 
-        private string Export(bool preamble)
+        private string Export()
         {
             StringBuilder sb = new StringBuilder();
-            if (preamble)
+            if (includeColumnSeparatorDefinitionPreamble)
             {
                 sb.Append("sep=").Append(columnSeparator).Append("\r\n");
             }

@@ -41,34 +41,22 @@ namespace Microsoft.Practices.Prism.PubSubEvents
     }
 
     /// <summary>
-    /// Identifies one subscription.
-    /// </summary>
-    public class SubscriptionToken
-    {
-        internal SubscriptionToken()
-        {
-        }
-    }
-
-    /// <summary>
     /// An event carrying a payload of type TPayload.
     /// </summary>
     public class PubSubEvent<TPayload> : EventBase
     {
-        private readonly List<KeyValuePair<SubscriptionToken, Action<TPayload>>> subscribers = new List<KeyValuePair<SubscriptionToken, Action<TPayload>>>();
+        private readonly List<Action<TPayload>> subscribers = new List<Action<TPayload>>();
 
-        public SubscriptionToken Subscribe(Action<TPayload> action)
+        public void Subscribe(Action<TPayload> action)
         {
             if (action == null)
             {
                 throw new ArgumentNullException("action");
             }
-            SubscriptionToken token = new SubscriptionToken();
             lock (subscribers)
             {
-                subscribers.Add(new KeyValuePair<SubscriptionToken, Action<TPayload>>(token, action));
+                subscribers.Add(action);
             }
-            return token;
         }
 
         /// <summary>
@@ -78,11 +66,7 @@ namespace Microsoft.Practices.Prism.PubSubEvents
         {
             lock (subscribers)
             {
-                int index = subscribers.FindIndex(s => s.Value == subscriber);
-                if (index >= 0)
-                {
-                    subscribers.RemoveAt(index);
-                }
+                subscribers.Remove(subscriber);
             }
         }
 
@@ -91,13 +75,10 @@ namespace Microsoft.Practices.Prism.PubSubEvents
         /// </summary>
         public void Publish(TPayload payload)
         {
-            List<Action<TPayload>> actions = new List<Action<TPayload>>();
+            Action<TPayload>[] actions;
             lock (subscribers)
             {
-                foreach (KeyValuePair<SubscriptionToken, Action<TPayload>> s in subscribers)
-                {
-                    actions.Add(s.Value);
-                }
+                actions = subscribers.ToArray();
             }
             foreach (Action<TPayload> action in actions)
             {
