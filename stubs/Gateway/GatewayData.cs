@@ -31,11 +31,6 @@ namespace Gateway
         public int Id { get; set; }
         public string Description { get; set; }
         public string Text { get; set; }
-
-        public GatewayTemplate Copy()
-        {
-            return new GatewayTemplate { Id = Id, Description = Description, Text = Text };
-        }
     }
 
     /// <summary>

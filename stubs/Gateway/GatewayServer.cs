@@ -117,27 +117,6 @@ namespace Gateway
             }
         }
 
-        /// <summary>
-        /// A copy of the user's templates as they stand now, or null for an unknown user.
-        /// </summary>
-        public IList<GatewayTemplate> TemplatesOf(string userName)
-        {
-            lock (sync)
-            {
-                GatewayAccount account = FindAccount(userName);
-                if (account == null)
-                {
-                    return null;
-                }
-                List<GatewayTemplate> copy = new List<GatewayTemplate>();
-                foreach (GatewayTemplate template in account.Templates)
-                {
-                    copy.Add(template.Copy());
-                }
-                return copy;
-            }
-        }
-
         public void Start()
         {
             if (listener != null)
