@@ -39,7 +39,7 @@ namespace DaltaLia.Rest
             {
                 User = username;
             }
-            if (!Password.Equals(password, StringComparison.OrdinalIgnoreCase))
+            if (!Password.Equals(password, StringComparison.Ordinal))
             {
                 Password = password;
             }
@@ -135,6 +135,10 @@ namespace DaltaLia.Rest
                 restRequest.Accept = "application/json";
                 RestResponse restResponse = executeRequest(restRequest);
                 restResponse.isOK();
+                if (restResponse.HttpStatusCode == HttpStatusCode.OK)
+                {
+                    this.Password = new_password;
+                }
                 return restResponse;
             }
             catch (Exception ex)
@@ -313,6 +317,10 @@ namespace DaltaLia.Rest
         {
             RestResponse restResponse = _getTemplates();
             string response = restResponse.ResponseText;
+            if (response == null)
+            {
+                return null;
+            }
             string wrongNode = "{\"template\":{";
             if (response.IndexOf(wrongNode) != -1)
             {
@@ -628,17 +636,22 @@ namespace DaltaLia.Rest
                 string strRequest = restRequest.Url;
                 if (strRequest.Contains("password="))
                 {
-                    string strRequestMask = null;
-                    int indxAt = strRequest.IndexOf("password=");
-                    int indxNxtAt = strRequest.IndexOf("&", indxAt);
-                    if (indxNxtAt == -1)
+                    // Every password value is masked, new_password's included.
+                    string strRequestMask = strRequest;
+                    int indxAt = strRequestMask.IndexOf("password=");
+                    while (indxAt != -1)
                     {
-                        strRequestMask = strRequest.Substring(0, indxAt+9)+"****";
-                    }
-                    else
-                    {
-                        strRequestMask = strRequest.Substring(0, indxAt + 9) 
-                                       + "****" + strRequest.Substring(indxNxtAt);
+                        int indxNxtAt = strRequestMask.IndexOf("&", indxAt);
+                        if (indxNxtAt == -1)
+                        {
+                            strRequestMask = strRequestMask.Substring(0, indxAt+9)+"****";
+                        }
+                        else
+                        {
+                            strRequestMask = strRequestMask.Substring(0, indxAt + 9) 
+                                           + "****" + strRequestMask.Substring(indxNxtAt);
+                        }
+                        indxAt = strRequestMask.IndexOf("password=", indxAt + 9);
                     }
                     log.Info("HTTPClient, Request:" + strRequestMask);
                 }

@@ -54,7 +54,7 @@ namespace DaltaLia.Rest
         {
             StringBuilder encodedSB = new StringBuilder();
 
-            if (!encodeParam(encodedSB, "password", Password, true))
+            if (!encodeParam(encodedSB, "password", Password, true, true))
             {
                 return null;
             }
@@ -83,19 +83,19 @@ namespace DaltaLia.Rest
 
                 StringBuilder encodedSB = new StringBuilder();
 
-                // Only the message text is URL-encoded here. tx_id and from are appended raw, so
-                // they must not contain '&' or '='.
+                // The message text, from and the recipients are URL-encoded here. tx_id is appended
+                // raw, so it must not contain '&' or '='.
                 if (!encodeParam(encodedSB, "message", Text, true, true)) { return null; }
                 if (!encodeParam(encodedSB, "tx_id", LocalTransactionID, false)) { return null; }
                 if (!encodeParam(encodedSB, "deliverytime", DeliverAt, true, false)) { return null; }
-                if (!encodeParam(encodedSB, "from", From, false)) { return null; }
+                if (!encodeParam(encodedSB, "from", From, true, false)) { return null; }
 
                 // Blank or null entries are skipped without failing. Encoding fails only when
                 // every entry is blank or the list is empty. Duplicates are sent as repeated to=
                 // pairs.
                 foreach (String to in ToList)
                 {
-                    if (encodeParam(encodedSB, "to", to, true))
+                    if (encodeParam(encodedSB, "to", to, true, true))
                     {
                         //Mark as destination found
                         if (!destinationFound)
@@ -107,8 +107,11 @@ namespace DaltaLia.Rest
                 if (!destinationFound) {
                     EncodingStatus = EncoidingStatusType.BAD_MISSING_PARAMETER;
                     EncodingStatusDescription = "Exited encoding as no destinations were found.";
-                } else
-                     formEncoded = encodedSB.ToString();
+                } else {
+                    EncodingStatus = EncoidingStatusType.OK;
+                    EncodingStatusDescription = null;
+                    formEncoded = encodedSB.ToString();
+                }
             }
             return formEncoded;
          }

@@ -107,8 +107,9 @@ namespace DaltaLia.Rest
             {
                 if (HttpResponseMessage != null)
                 { return HttpResponseMessage.ReasonPhrase; }
-                // Without a response, this relies on the exception constructor having set e.
-                return e.Message;
+                // Without a response, the exception's message, or else the description given to
+                // the status constructor.
+                return e != null ? e.Message : _status.Description;
             }
             
         }
@@ -134,7 +135,7 @@ namespace DaltaLia.Rest
                 if (e == null)
                 {
                     return new Exception(String.Format("HTTP {0}: {1}.",
-                        StatusIntCode, HttpResponseMessage.ReasonPhrase));
+                        StatusIntCode, StatusText));
                 }
                 return e;
             }
