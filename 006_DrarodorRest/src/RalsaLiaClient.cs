@@ -390,6 +390,7 @@ namespace Drarodor.Rest
             {
                 logException(exp, false, "_sendMessage");
 
+                restStatus.Value = (int)HttpStatusCode.BadRequest;
                 restStatus.Description = "Bad Request";
                 return messageRestStatus;
             }

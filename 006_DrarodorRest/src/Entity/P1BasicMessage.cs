@@ -73,7 +73,7 @@ namespace Drarodor.Rest.Entity
         public string ToUrlEncoded()
         {
             StringBuilder encodedParamsBuilder = new StringBuilder();
-            if (!encodeParam(encodedParamsBuilder, "password",     this.Password,   true)) return null;
+            if (!encodeParam(encodedParamsBuilder, "password",     this.Password,   true, true)) return null;
             // The timestamp is taken at call time, so two calls give different strings.
             if (!encodeParam(encodedParamsBuilder, "TS", "" + DateTimeUtil.DateTimeToJavaTimestampMS(DateTime.Now), false)) return null;
 
@@ -88,17 +88,18 @@ namespace Drarodor.Rest.Entity
             {
                 bool noDestinationsFound = false;
                 StringBuilder encodedParamsBuilder = new StringBuilder();
-                // The message text is required and URL-encoded; deliverytime is URL-encoded but
-                // optional, and tx_id and from are optional and sent raw.
+                // The message text is required and URL-encoded; deliverytime and from are
+                // URL-encoded but optional, tx_id is optional and sent raw, and each recipient is
+                // URL-encoded.
                 if (!encodeParam(encodedParamsBuilder, "message",          this.Text,       true, true)) return null;
                 if (!encodeParam(encodedParamsBuilder, "tx_id",            this.LocalTransactionID, false)) return null;
                 if (!encodeParam(encodedParamsBuilder, "deliverytime",     this.DeliverAt,  true, false)) return null;
-                if (!encodeParam(encodedParamsBuilder, "from",             this.From,       false)) return null;
+                if (!encodeParam(encodedParamsBuilder, "from",             this.From,       true, false)) return null;
                 foreach (string i_to in ToList) 
                 {
-                    // A blank recipient is reported as missing but does not stop the loop;
-                    // encoding succeeds if at least one recipient was added.
-                    if (encodeParam(encodedParamsBuilder, "to",                i_to,           true)) if (!noDestinationsFound) noDestinationsFound =true;
+                    // A blank recipient does not stop the loop; encoding succeeds, with the
+                    // status OK, if at least one recipient was added.
+                    if (encodeParam(encodedParamsBuilder, "to",                i_to,           true, true)) if (!noDestinationsFound) noDestinationsFound =true;
                 }
                 // With no usable recipient the method returns null, because formEncoded stays
                 // unset.
@@ -107,7 +108,12 @@ namespace Drarodor.Rest.Entity
                     EncodingStatus              = EncoidingStatusType.BAD_MISSING_PARAMETER;
                     EncodingStatusDescription   = "Exited encoding as no destinations were found.";
                 }
-                else formEncoded = encodedParamsBuilder.ToString();
+                else
+                {
+                    EncodingStatus              = EncoidingStatusType.OK;
+                    EncodingStatusDescription   = null;
+                    formEncoded = encodedParamsBuilder.ToString();
+                }
             }
             return formEncoded;
         }
@@ -134,7 +140,11 @@ namespace Drarodor.Rest.Entity
                     EncodingStatus = EncoidingStatusType.BAD_MISSING_PARAMETER;
                     EncodingStatusDescription = "Exited encoding as no destinations were found.";
                 }
-               
+                else
+                {
+                    EncodingStatus = EncoidingStatusType.OK;
+                    EncodingStatusDescription = null;
+                }
             }
             return formDictionary;
         }
