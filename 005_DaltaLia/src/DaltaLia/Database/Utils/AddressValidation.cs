@@ -217,9 +217,7 @@ namespace DaltaLia.Database.Utils
         protected bool validNumericAddress(String addr)
         {
             addr = addr.Trim();
-            string pattern = @"[0-9\s]*";
-            // With the "*" quantifier this pattern matches an empty run at the start of any
-            // string, so this line returns true for every input and the loop below is not reached.
+            string pattern = @"^[0-9\s]*$";
             if (Regex.IsMatch(addr, pattern)) return true;
             char[] chars = addr.ToCharArray();
             String str = "";

@@ -49,9 +49,8 @@ namespace DaltaLia.Database.Utils
                 P1ServiceGlobal activeAccountGlobal = P1QueryHelper.CurrentInstance.GetServiceGlobal("ACTIVE_ACCOUNT");
                 if (activeAccountGlobal != null)
                 {
-                    // The stored id is parsed as a 16-bit value, so an id above 32767 or
-                    // non-numeric text throws here.
-                    int activeAccountId = Int16.Parse(activeAccountGlobal.value);
+                    // Non-numeric text throws here.
+                    int activeAccountId = Int32.Parse(activeAccountGlobal.value);
                     _activeAccountX = P1QueryHelper.CurrentInstance.FindAccountByID(activeAccountId);
                 }
             }

@@ -107,7 +107,7 @@ namespace DaltaLia.Database.Utils
             try
             {
                 var conn = DatabaseUtils.CurrentInstance.Connection;
-
+                conn.Dispose();
 
             }
 

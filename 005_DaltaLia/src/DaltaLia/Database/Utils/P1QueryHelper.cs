@@ -210,7 +210,7 @@ namespace DaltaLia.Database.Utils
         /// <summary>
         /// Records one send attempt. The transaction id goes on the message, and the status goes on
         /// every listed recipient row. The message id is taken from the first view only. Returns
-        /// false only for an empty list; errors are logged and still return true.
+        /// false for an empty list, and for an error, which is logged.
         /// </summary>
         public bool SetMessageStaus(List<P1MessageView> list, long transactionID, int statusValue, string statusDescripiton, bool incrementAttempts)
         {
@@ -273,6 +273,7 @@ namespace DaltaLia.Database.Utils
                 catch (Exception ex)
                 {
                     log.Error("Exception Failed[" + ex.Message + "] " + ex.StackTrace);
+                    return false;
                 }
             }
             return true;
@@ -343,8 +344,8 @@ namespace DaltaLia.Database.Utils
         }
         /// <summary>
         /// Marks the active account's pending (-20) rows as 16 "Cancelled", leaving retry rows
-        /// (-21) as they are. Returns true if any row changed, false if none did, and true when an
-        /// error occurs.
+        /// (-21) as they are. Returns true if any row changed, and false if none did or an error
+        /// occurs.
         /// </summary>
         public bool CancelPendingMessages()
         {
@@ -362,7 +363,7 @@ namespace DaltaLia.Database.Utils
                 catch (Exception ex)
                 {
                     log.Error("Exception Failed[" + ex.Message + "] " + ex.StackTrace);
-                    return true;
+                    return false;
                 }
             }
 
@@ -534,8 +535,8 @@ namespace DaltaLia.Database.Utils
                             conn.Update(currentStatus);
                         }
                     }
-                    conn.Delete<P1Message>("Delete from Message where created >= datetime('now', '-31 day')");
-                    conn.Delete<P1MessageStatus>("Delete from MessageStatus where created >= datetime('now', '-31 day')");
+                    conn.Execute("Delete from Message where created < datetime('now', '-31 day')");
+                    conn.Execute("Delete from MessageStatus where created < datetime('now', '-31 day')");
                 }
                 catch (Exception ex)
                 {
@@ -596,8 +597,8 @@ namespace DaltaLia.Database.Utils
             return currentMesage;
         }
         /// <summary>
-        /// Inserts the message and one pending status row per address. Always returns true; errors
-        /// are logged.
+        /// Inserts the message and one pending status row per address. Returns false, with the error
+        /// logged, when either insert fails.
         /// </summary>
         public virtual bool SaveMessage(P1Message message, List<String> addressList, bool forceRefresh)
         {
@@ -615,6 +616,7 @@ namespace DaltaLia.Database.Utils
                 catch (Exception ex)
                 {
                     log.Error("Exception Failed[" + ex.Message + "] " + ex.StackTrace);
+                    return false;
                 }
             }
             return true;
