@@ -80,7 +80,7 @@ namespace DalleBex.Utils
                 csv["Deliver At"] = deliverAt; 
             }
             
-            csv.ExportToFile("Somefile-" + DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss") + ".csv", false);
+            fileName = csv.ExportToFile("Somefile-" + DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss") + ".csv", false);
         }
 
         public CsvCreator() { }

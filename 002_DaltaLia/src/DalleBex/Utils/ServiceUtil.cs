@@ -101,7 +101,8 @@ namespace DalleBex.Utils
 
             get {
                 // The first read creates the client, with null credentials when there is no
-                // account. Later reads push the current ActiveAccount credentials into it.
+                // account. Later reads push the current ActiveAccount credentials into it, or null
+                // ones when there is no account.
                 if (restClient == null)
                 {
                     P1Account account = ActiveAccount;
@@ -116,7 +117,7 @@ namespace DalleBex.Utils
                     }
                 } else if (restClient != null)
                 {
-                    restClient.updateCredentials(ActiveAccount.user_name, ActiveAccount.password);
+                    restClient.updateCredentials(ActiveAccount?.user_name, ActiveAccount?.password);
                 }
 
                 return restClient;

@@ -189,8 +189,8 @@ namespace DaltaLia.Helper
             {
                 String targ = targetRange.Value2 + "";
                 String numberFormat = targetRange.NumberFormat + "";
-                //Assume that date time
-                if (numberFormat.Equals("m/d/yyyy h:mm", StringComparison.OrdinalIgnoreCase) || numberFormat.Equals("m/d/yyyy", StringComparison.OrdinalIgnoreCase))
+                //Assume that date time, unless the cell is empty
+                if (targ.Length > 0 && (numberFormat.Equals("m/d/yyyy h:mm", StringComparison.OrdinalIgnoreCase) || numberFormat.Equals("m/d/yyyy", StringComparison.OrdinalIgnoreCase)))
                 {
                     if (numberFormat.Equals("m/d/yyyy h:mm", StringComparison.OrdinalIgnoreCase))
                     {

@@ -53,12 +53,16 @@ namespace DaltaLia.Database.Utils
 
         public void processWaitingMessages()
         {
+            // Pause is raised for the whole run and cleared in the finally block, so timer ticks
+            // and direct calls that come while a run is still going return at once instead of
+            // starting a second run.
+            lock (_timer)
+            {
+                if (Pause) return;
+                Pause = true;
+            }
             try
             {
-                // Pause is raised for the whole run and cleared in the finally block, so timer
-                // ticks that fire while a run is still going return at once instead of starting a
-                // second run.
-                Pause = true;
                 bool wait = true;
                 
                 // Messages are fetched in pages of up to 300 until a fetch comes back null or

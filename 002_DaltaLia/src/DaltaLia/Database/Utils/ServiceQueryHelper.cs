@@ -293,9 +293,9 @@ namespace DaltaLia.Database.Utils
         /// <param name="forceRefresh"></param>
         public override Boolean SaveMessage(P1Message message, List<string> addressList,Boolean forceRefresh)
         {
-            // The base result is discarded; this override always returns true. With forceRefresh,
-            // waiting messages are pushed first and the message list is reloaded after.
-            base.SaveMessage(message, addressList,forceRefresh);
+            // The base result is returned. With forceRefresh, waiting messages are pushed first and
+            // the message list is reloaded after.
+            Boolean saved = base.SaveMessage(message, addressList,forceRefresh);
         if (forceRefresh)
             {
                 //Restart the pull now for waiting messages..
@@ -303,7 +303,7 @@ namespace DaltaLia.Database.Utils
                 //We have sent a message reload the thread..
                 base.GetMessages(forceRefresh);
             }
-            return true;
+            return saved;
 
         }
 

@@ -108,13 +108,19 @@ namespace DaltaLia.UI.ExcelForm
         #endregion
 
         /// <summary>
-        /// Hides Form.Close so the event subscription is dropped first; a call through a Form
-        /// reference skips this and leaves the subscription in place.
+        /// Hides Form.Close so the event subscription is dropped first; a close through a Form
+        /// reference or the title bar drops it in OnFormClosed.
         /// </summary>
         public new void Close()
         {
             this.eventUnRegister();
             base.Close();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            this.eventUnRegister();
+            base.OnFormClosed(e);
         }
         /// <summary>
         /// Unsubscribing before subscribing keeps onEvent from being registered twice when this is
@@ -162,13 +168,12 @@ namespace DaltaLia.UI.ExcelForm
         protected void onUIEvent(P1Operation p1Op)
         {
             Log.Info("login onUIEvent");
-            // Runs for every command, so the controls come back even when the event is not a LOGIN
-            // result.
-            enableInput();
 
             String command = (String)p1Op.Dictionary["CMD"];
             if (command.Equals("LOGIN"))
             {
+                // Only a LOGIN result brings the controls back.
+                enableInput();
                 Status status = p1Op.Dictionary["STATUS"] as Status;
                 // Only status 200 counts as success; any other value shows its Description and
                 // keeps the dialog open for another attempt.
