@@ -22,6 +22,26 @@ namespace DalleBex.Tests
         }
 
         [Fact]
+        public void PlusSignsAndReservedCharactersAreEncoded()
+        {
+            P1BasicMessage message = new P1BasicMessage();
+            message.Text = "Hi";
+            message.LocalTransactionID = "tx1";
+            message.Password = "p&ss=+1";
+            message.ToList = new List<string> { "+447700900123" };
+            Assert.Equal("message=Hi&tx_id=tx1&to=%2B447700900123", message.ToFormEncoded());
+            Assert.StartsWith("password=p%26ss%3D%2B1&TS=", message.ToUrlEncoded());
+
+            DaltaLia.Rest.BasicMessage basic = new DaltaLia.Rest.BasicMessage();
+            basic.Text = "Hi";
+            basic.LocalTransactionID = "tx1";
+            basic.Password = "p&ss=+1";
+            basic.ToList = new List<string> { "+447700900123" };
+            Assert.Equal("message=Hi&tx_id=tx1&to=%2B447700900123", basic.ToFormEncoded());
+            Assert.StartsWith("password=p%26ss%3D%2B1&TS=", basic.ToUrlEncoded());
+        }
+
+        [Fact]
         public void NoDestinationsIsRefused()
         {
             P1BasicMessage message = new P1BasicMessage();

@@ -58,6 +58,8 @@ namespace DalleBex.Tests
             Assert.Equal(new DateTime(2026, 3, 4).ToShortDateString(), cells[2, 0]);
             Assert.Equal(new List<string> { "x", new DateTime(2026, 3, 4).ToShortDateString() }, Helper.captureRageAsList<string>(Helper.GetRange(TestHost.Sheet, "A6:A8")));
             Assert.Equal(new DateTime(2026, 3, 4).ToShortDateString(), Helper.captureRange(TestHost.Sheet, "A8")[0, 0]);
+            TestHost.Sheet.SetCell(9, 1, null, "m/d/yyyy");
+            Assert.Equal("", Helper.captureRange(TestHost.Sheet, "A9")[0, 0]);
         }
 
         [Fact]
@@ -95,6 +97,25 @@ namespace DalleBex.Tests
                 Assert.Equal("447700900001", gateway.Messages.Single(m => m.Text == "From Alice").Sender);
                 Assert.Equal("447700900002", gateway.Messages.Single(m => m.Text == "From Sales").Sender);
                 Assert.NotEqual(gateway.Messages[0].LocalTransactionID, gateway.Messages[1].LocalTransactionID);
+            }
+        }
+
+        [Fact]
+        public void SendDuringARunLeavesTheQueueToThatRun()
+        {
+            using (GatewayServer gateway = TestHost.StartGateway())
+            {
+                QuerySendTimer timer = ServiceUtil.CurrentServiceUtilInstance.QueryHelper.SendMessageQueryTimer;
+                Assert.True(templateUtil.queueSingleMessage(Alice, Addresses, "Once", null).Result);
+                // A timer tick's run is going.
+                timer.Pause = true;
+                SendQueued();
+                Assert.Empty(gateway.Messages);
+                Assert.True(timer.Pause);
+
+                timer.Pause = false;
+                SendQueued();
+                Assert.Single(gateway.Messages);
             }
         }
 

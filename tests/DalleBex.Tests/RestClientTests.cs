@@ -43,6 +43,9 @@ namespace DalleBex.Tests
         [Fact]
         public void StoppedGatewayGivesBadGatewayAtOnce()
         {
+            // With no account, every read gives the client no credentials.
+            Assert.Null(ServiceUtil.CurrentServiceUtilInstance.RestClient.Password);
+            Assert.Null(ServiceUtil.CurrentServiceUtilInstance.RestClient.Password);
             TestHost.SignIn();
             RalsaLiaClient client = ServiceUtil.CurrentServiceUtilInstance.RestClient;
             P1BasicMessage message = new P1BasicMessage();
@@ -52,6 +55,14 @@ namespace DalleBex.Tests
             Assert.False(client.hasInternet("test"));
             Assert.Equal(502, client.sendMessage(message).status.Value);
             Assert.Equal(502, client.saveTemplate(new Template { id = -1, description = "x", text = "y" }).Value);
+        }
+
+        [Fact]
+        public void StatusResponseExplainsItselfWithoutAnHttpResponse()
+        {
+            DaltaLia.Rest.RestResponse accepted = new DaltaLia.Rest.RestResponse(201, "Accepted");
+            Assert.Equal("Accepted", accepted.StatusText);
+            Assert.Contains("Accepted", accepted.ResponseException.Message);
         }
     }
 }
