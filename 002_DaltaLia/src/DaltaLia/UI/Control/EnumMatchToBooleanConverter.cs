@@ -35,8 +35,9 @@ namespace DaltaLia.UI.Control
             // checked sets the enum.
             if (useValue)
             {
-                // Enum.Parse throws if the parameter is not a member name of the target enum.
-                return Enum.Parse(targetType, targetValue);
+                // Parses ignoring case, as Convert matches. Enum.Parse throws if the parameter is not
+                // a member name of the target enum.
+                return Enum.Parse(targetType, targetValue, true);
             }
             return null;
         }
