@@ -149,9 +149,9 @@ namespace DaltaLia.UI.Control
             if (value != null && value != "")
             {
                 var firstChar = value.Substring(0, 1);
-                var lastChar = value.Substring(value.IndexOf(':') + 1, 1);
+                var lastChar = value.Substring(value.IndexOf(':') + 1);
                 var isFirstAllowed = System.Text.RegularExpressions.Regex.IsMatch(firstChar, "[A-Za-z]");
-                var isLastAllowed = System.Text.RegularExpressions.Regex.IsMatch(lastChar, "[A-Za-z]");
+                var isLastAllowed = System.Text.RegularExpressions.Regex.IsMatch(lastChar, "^[A-Za-z]");
                 if (isFirstAllowed && isLastAllowed)
                 {
                     return true;
@@ -255,6 +255,7 @@ namespace DaltaLia.UI.Control
         {
             if (isFreeformEnabled)
             {
+                clear = true;
                 if (pointer == 0)
                 {
                     AddressRange = null;
@@ -267,6 +268,7 @@ namespace DaltaLia.UI.Control
                 {
                     DeliverAtRange = null;
                 }
+                clear = false;
             }
 
             // Excel returns absolute references such as "$A$1:$C$10"; stripping "$" gives
