@@ -4,6 +4,7 @@ using DaltaLia.UI.ExcelForm;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -55,7 +56,8 @@ namespace DaltaLia.UI.Control
                 if (targetIndex != lastSelectedIndex)
                 {
                     lastSelectedIndex = targetIndex;
-                    Drarodor.Rest.Entity.Template currentTemplate = TemplateCollection[targetIndex];
+                    // The combo lists only templates with a description, so its index counts those.
+                    Drarodor.Rest.Entity.Template currentTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(targetIndex);
                     lastSelectedTemplate = currentTemplate.clone();
                 }
                 return lastSelectedTemplate;
@@ -77,7 +79,7 @@ namespace DaltaLia.UI.Control
 
                 // With no selection the index is -1 and this throws. The document is already
                 // cleared above, so an empty selection leaves the box empty and re-enabled.
-                string templateText = TemplateCollection[index].text.Trim();
+                string templateText = TemplateCollection.Where(t => t.description != null).ElementAt(index).text.Trim();
 
                 Paragraph paraToInsert = new Paragraph(new Run(templateText));
                 rtf1.Document.Blocks.Add(paraToInsert);
@@ -86,7 +88,7 @@ namespace DaltaLia.UI.Control
                 try
                 {
                     fieldFind = new TextRange(rtf1.Document.ContentStart, rtf1.Document.ContentEnd);
-                    Replace("<unspecified>");
+                    Replace("<unspecified/>");
                     Replace("<input/>");
 
                     TextRange updateUnspecified = FindTextInRange(fieldFind, "<unspecified><unspecified>");
@@ -200,7 +202,10 @@ namespace DaltaLia.UI.Control
                 {
                     templateCB.SelectedIndex = 0;
                 }
-                templateCB.SelectedItem = templateName;
+                else
+                {
+                    templateCB.SelectedItem = templateName;
+                }
             }
         }
 
@@ -441,9 +446,10 @@ namespace DaltaLia.UI.Control
         }
 
         /// <summary>
-        /// Maps a character count to a position by counting only text-run characters and skipping
+        /// Maps a character count to a position by counting text-run characters and skipping
         /// element boundaries. With runs "ab" and "cde", a count of 4 skips 2 in the first run and
-        /// lands 2 into the second. A count past the end returns the last position reached.
+        /// lands 2 into the second. A paragraph end counts as the line break that TextRange.Text
+        /// gives it. A count past the end returns the last position reached.
         /// </summary>
         private TextPointer GetTextPositionAtOffset(TextPointer position, int characterCount)
         {
@@ -459,6 +465,10 @@ namespace DaltaLia.UI.Control
                     }
 
                     characterCount -= count;
+                }
+                else if (position.GetPointerContext(LogicalDirection.Forward) == TextPointerContext.ElementEnd && position.GetAdjacentElement(LogicalDirection.Forward) is Paragraph)
+                {
+                    characterCount -= Environment.NewLine.Length;
                 }
 
                 nextPosition = position.GetNextContextPosition(LogicalDirection.Forward);
