@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -480,7 +481,7 @@ namespace DaltaLia.UI.Control
                     rtf1.Selection.Select(pointerStart, pointerEnd);
 
                     //If the selected string is blue
-                    if (rtf1.SelectionBrush.ToString() == Blue)
+                    if (rtf1.Selection.GetPropertyValue(TextElement.ForegroundProperty).ToString() == Blue)
                     {
                         position++;
                         if (searchField.Start == searchStart)
@@ -516,7 +517,8 @@ namespace DaltaLia.UI.Control
         {
             get
             {
-                // Combo index 0 is "No Template", so index i maps to TemplateCollection[i - 1].
+                // Combo index 0 is "No Template", so index i maps to the i-th template with a
+                // description.
                 // With index 0 that lookup is out of range, so this getter needs a real template
                 // selected.
                 int templateIndex = templateCB.SelectedIndex;
@@ -534,15 +536,15 @@ namespace DaltaLia.UI.Control
                 // always clones.
                 if (templateIndex != lastSelectedIndex)
                 {
-                    lastSelectedIndex = templateIndex;
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection[templateIndex - 1];
+                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
                     lastSelectedTemplate = selectedTemplate.clone();
+                    lastSelectedIndex = templateIndex;
                 }
 
                 if (lastSelectedTemplate.id == -1)
                 {
                     lastSelectedIndex = templateIndex;
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection[templateIndex - 1];
+                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
                     lastSelectedTemplate = selectedTemplate.clone();
                 }
 
@@ -563,15 +565,15 @@ namespace DaltaLia.UI.Control
 
                 if (templateIndex != lastSelectedIndex)
                 {
-                    lastSelectedIndex = templateIndex;
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection[templateIndex - 1];
+                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
                     lastSelectedTemplate = selectedTemplate.clone();
+                    lastSelectedIndex = templateIndex;
                 }
 
                 if (lastSelectedTemplate.id == -1)
                 {
                     lastSelectedIndex = templateIndex;
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection[templateIndex - 1];
+                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
                     lastSelectedTemplate = selectedTemplate.clone();
                 }
 
@@ -629,7 +631,7 @@ namespace DaltaLia.UI.Control
                 {
                     // Make the regex check
                     if (System.Text.RegularExpressions.Regex.IsMatch(value.Substring(0, 1), "[A-Za-z]")
-                    && System.Text.RegularExpressions.Regex.IsMatch(value.Substring(value.IndexOf(':') + 1, 1), "[A-Za-z]"))
+                    && System.Text.RegularExpressions.Regex.IsMatch(value.Substring(value.IndexOf(':') + 1), "^[A-Za-z]"))
                     {
                         targetRangeStr = value;
                         RaisePropertyChanged();
@@ -1015,7 +1017,7 @@ namespace DaltaLia.UI.Control
                 string templateText;
                 if (templateIndex > 0)
                 {
-                    Drarodor.Rest.Entity.Template template = TemplateCollection[templateIndex - 1];
+                    Drarodor.Rest.Entity.Template template = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
                     templateText = template.text.Trim();
                 }
                 else
@@ -1029,7 +1031,7 @@ namespace DaltaLia.UI.Control
                 try
                 {
                     currentSearch = new TextRange(rtf1.Document.ContentStart, rtf1.Document.ContentEnd);
-                    // Edits the character before each '<'; a '>' there becomes "> <". The
+                    // Puts a space before each '<' that lacks one; a '>' there becomes "> <". The
                     // exception at the end of the scan stops the pass.
                     TextRange foundRange = FindTextInRangeOffset(currentSearch, "<", false);
                     do
@@ -1044,7 +1046,7 @@ namespace DaltaLia.UI.Control
                             }
                             else
                             {
-                                foundRange.Text = " " + foundRange.Text;
+                                foundRange.Text = foundRange.Text.Insert(foundRange.Text.IndexOf('<'), " ");
                             }
                         }
                         currentSearch = new TextRange(foundRange.End, rtf1.Document.ContentEnd);
@@ -1462,9 +1464,8 @@ namespace DaltaLia.UI.Control
             catch (Exception e)
             {
                 
-                // The branch is picked by the exception's message text, so it depends on the
-                // runtime's message wording.
-                if (e.Message.Substring(0, 5) == "Index")
+                // An index past the end of the text takes the first branch.
+                if (e is IndexOutOfRangeException)
                 {
                     length1 = text.Length;
                     while (text[length1 - 1] != '>')
@@ -1597,6 +1598,11 @@ namespace DaltaLia.UI.Control
                 {
                     //index of the closing for the first mergefield
                     int tempEnd = s.IndexOf(">", searchStart);
+                    // No '>' after this '<', so no field follows.
+                    if (tempEnd == -1)
+                    {
+                        break;
+                    }
 
                     //Static variable initiation
                     TextPointer start = rtf1.Document.ContentStart;
@@ -1606,17 +1612,17 @@ namespace DaltaLia.UI.Control
                     }
 
                     TextPointer textStart = start.GetPositionAtOffset(searchStart);
-                    TextPointer textEnd = start.GetPositionAtOffset(searchStart + tempEnd);
+                    TextPointer textEnd = start.GetPositionAtOffset(tempEnd + 1);
                     while (textEnd == null)
                     {
-                        textEnd = start.GetPositionAtOffset(searchStart + tempEnd - increment);
+                        textEnd = start.GetPositionAtOffset(tempEnd + 1 - increment);
                         increment++;
                     }
                     rtf1.Selection.Select(textStart, textEnd);
                     CorrectOffset(rtf1.Selection.Text, searchStart, tempEnd);
 
                     //Selection color is checked if Blue
-                    if (rtf1.SelectionBrush.ToString() == Blue)
+                    if (rtf1.Selection.GetPropertyValue(TextElement.ForegroundProperty).ToString() == Blue)
                     {
                         searchCount++;
 
