@@ -170,12 +170,14 @@ namespace DaltaLia.UI.ExcelForm
                 if (templateFieldCount > 0)
                 {
                     _result = templateUtil.queueRangeTemplated(anonymous, TemplateItemDictonary, _toList, selectedTemplate, templateSelectControl1.DeliverAt).Result;
-                    MessageBox.Show(this, $"Template message has been queued for delivery.");
+                    if (_result)
+                        MessageBox.Show(this, $"Template message has been queued for delivery.");
                 }
                 else
                 {
                     _result = templateUtil.queueSingleTemplated(anonymous, _toList, selectedTemplate, deliverAt);
-                    MessageBox.Show(this, $"Template message has been queued for delivery.");
+                    if (_result)
+                        MessageBox.Show(this, $"Template message has been queued for delivery.");
                 }
 
                 //dictionary input or range input has been sent
@@ -195,6 +197,7 @@ namespace DaltaLia.UI.ExcelForm
             catch (Exception ex)
             {
                 log.Error($"Template request operation failed", ex);
+                MessageBox.Show(this, "Message could not be sent.", "Templated message warning");
 
             }
         }

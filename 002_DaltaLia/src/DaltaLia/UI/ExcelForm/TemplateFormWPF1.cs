@@ -162,7 +162,7 @@ namespace DaltaLia.UI.ExcelForm
         }
 
 
-        private void processSendRequest()
+        private bool processSendRequest()
         {
             try
             {
@@ -175,7 +175,7 @@ namespace DaltaLia.UI.ExcelForm
 
                 if (addressList == null)
                 {
-                    return;
+                    return false;
                 }
 
                 int fieldCnt;
@@ -195,7 +195,7 @@ namespace DaltaLia.UI.ExcelForm
                     {
                         MessageBox.Show(this, "Message could not be sent.", "Template Message Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
-                    return;
+                    return result;
                 }
 
                 _template = templateSelectControl1.SelectedTemplate;
@@ -209,7 +209,7 @@ namespace DaltaLia.UI.ExcelForm
                 if ((dictCount - 1) < fieldCnt)
                 {
                     MessageBox.Show(this, "Not all templates fields have been populated, requested operation has been cancelled.", "Templated Message Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    return;
+                    return false;
                 }
 
                 mResult = true;
@@ -220,12 +220,18 @@ namespace DaltaLia.UI.ExcelForm
                 if (fieldCnt > 0)
                 {
                     mResult = templateUtil.queueRangeTemplated(_msisdn, TemplateItemDictonary, addressList, _template, templateSelectControl1.DeliverAt).Result;
-                    MessageBox.Show(this, "Template message has been queued for delivery.", "Template Message Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    if (mResult)
+                    {
+                        MessageBox.Show(this, "Template message has been queued for delivery.", "Template Message Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
                 }
                 else
                 {
                     mResult = templateUtil.queueSingleTemplated(_msisdn, addressList, _template, _deliverAt);
-                    MessageBox.Show(this, "Template message has been queued for delivery.", "Template Message Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    if (mResult)
+                    {
+                        MessageBox.Show(this, "Template message has been queued for delivery.", "Template Message Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    }
                 }
                 if (!mResult)
                 {
@@ -243,10 +249,13 @@ namespace DaltaLia.UI.ExcelForm
                     }
                     MessageBox.Show(this, templateErrorMsg, templateErrorTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
+                return mResult;
             }
             catch (Exception e)
             {
                 this.log.Error("Template request operation failed", e);
+                MessageBox.Show(this, "Message could not be sent.", "Template Message Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
             }
         }
 
@@ -673,10 +682,10 @@ namespace DaltaLia.UI.ExcelForm
                 return;
             }
 
+            this.TemplateViewMode = DisplayMode.Edit;
             Template toSave = templateDesignControl1.Template;
             toSave.text = currentlySelectedText;
             templateDesignControl1.Template = toSave;
-            this.TemplateViewMode = DisplayMode.Edit;
             this.templateDesignControl1.saveTemplate();
             // refresh dropdown!, 
             ServiceUtil.CurrentServiceUtilInstance.QueryHelper.FetchTemplates();
@@ -925,15 +934,17 @@ namespace DaltaLia.UI.ExcelForm
         }
 
         /// <summary>
-        /// The form closes once processSendRequest returns, whether or not a message was queued.
+        /// The form closes once processSendRequest has queued the message; otherwise it stays open.
         /// </summary>
         private void btnSendClear_Click(object sender, EventArgs e)
         {
             if (this.btnSendClear.Text == "Send")
             {
-                this.processSendRequest();
-                P1Addin.Enabled = false;
-                Close();
+                if (this.processSendRequest())
+                {
+                    P1Addin.Enabled = false;
+                    Close();
+                }
             }
             else
             {
