@@ -22,6 +22,8 @@ namespace DaltaLia.UI.Utils
                 }
                 else
                     userAuthorizationForm.ShowDialog();
+                // A closed modal dialog is not disposed by closing; Authorized stays readable.
+                userAuthorizationForm.Dispose();
                 if (!userAuthorizationForm.Authorized)
                     return false;
                 // Re-read the account because the dialog may have replaced it. If it is still
