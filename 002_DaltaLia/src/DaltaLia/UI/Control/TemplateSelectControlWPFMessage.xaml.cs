@@ -275,7 +275,7 @@ namespace DaltaLia.UI.Control
                     // Text throws into the catch, and the same happens when no "<" exists at all.
                     if (foundText.Text[0].ToString() != " ")
                     {
-                        foundText.Text = foundText.Text[0].ToString() + " <";
+                        foundText.Text = foundText.Text.Insert(foundText.Text.IndexOf('<'), " ");
                     }
                     fieldFind = new TextRange(foundText.End, rtf1.Document.ContentEnd);
                     foundText = FindTextInRangeOffset(fieldFind, "<", false);
