@@ -513,6 +513,15 @@ namespace DaltaLia.UI.Control
             }
         }
 
+        /// <summary>
+        /// The template behind a combo entry: index 0 is "No Template", and the entries after it
+        /// are the templates with a description, in collection order.
+        /// </summary>
+        private Drarodor.Rest.Entity.Template listedTemplate(int comboIndex)
+        {
+            return TemplateCollection.Where(t => t.description != null).ElementAt(comboIndex - 1);
+        }
+
         public Drarodor.Rest.Entity.Template SelectedTemplate
         {
             get
@@ -536,7 +545,7 @@ namespace DaltaLia.UI.Control
                 // always clones.
                 if (templateIndex != lastSelectedIndex)
                 {
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
+                    Drarodor.Rest.Entity.Template selectedTemplate = listedTemplate(templateIndex);
                     lastSelectedTemplate = selectedTemplate.clone();
                     lastSelectedIndex = templateIndex;
                 }
@@ -544,7 +553,7 @@ namespace DaltaLia.UI.Control
                 if (lastSelectedTemplate.id == -1)
                 {
                     lastSelectedIndex = templateIndex;
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
+                    Drarodor.Rest.Entity.Template selectedTemplate = listedTemplate(templateIndex);
                     lastSelectedTemplate = selectedTemplate.clone();
                 }
 
@@ -565,7 +574,7 @@ namespace DaltaLia.UI.Control
 
                 if (templateIndex != lastSelectedIndex)
                 {
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
+                    Drarodor.Rest.Entity.Template selectedTemplate = listedTemplate(templateIndex);
                     lastSelectedTemplate = selectedTemplate.clone();
                     lastSelectedIndex = templateIndex;
                 }
@@ -573,7 +582,7 @@ namespace DaltaLia.UI.Control
                 if (lastSelectedTemplate.id == -1)
                 {
                     lastSelectedIndex = templateIndex;
-                    Drarodor.Rest.Entity.Template selectedTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
+                    Drarodor.Rest.Entity.Template selectedTemplate = listedTemplate(templateIndex);
                     lastSelectedTemplate = selectedTemplate.clone();
                 }
 
@@ -1017,7 +1026,7 @@ namespace DaltaLia.UI.Control
                 string templateText;
                 if (templateIndex > 0)
                 {
-                    Drarodor.Rest.Entity.Template template = TemplateCollection.Where(t => t.description != null).ElementAt(templateIndex - 1);
+                    Drarodor.Rest.Entity.Template template = listedTemplate(templateIndex);
                     templateText = template.text.Trim();
                 }
                 else

@@ -56,8 +56,7 @@ namespace DaltaLia.UI.Control
                 if (targetIndex != lastSelectedIndex)
                 {
                     lastSelectedIndex = targetIndex;
-                    // The combo lists only templates with a description, so its index counts those.
-                    Drarodor.Rest.Entity.Template currentTemplate = TemplateCollection.Where(t => t.description != null).ElementAt(targetIndex);
+                    Drarodor.Rest.Entity.Template currentTemplate = listedTemplate(targetIndex);
                     lastSelectedTemplate = currentTemplate.clone();
                 }
                 return lastSelectedTemplate;
@@ -79,7 +78,7 @@ namespace DaltaLia.UI.Control
 
                 // With no selection the index is -1 and this throws. The document is already
                 // cleared above, so an empty selection leaves the box empty and re-enabled.
-                string templateText = TemplateCollection.Where(t => t.description != null).ElementAt(index).text.Trim();
+                string templateText = listedTemplate(index).text.Trim();
 
                 Paragraph paraToInsert = new Paragraph(new Run(templateText));
                 rtf1.Document.Blocks.Add(paraToInsert);
@@ -443,6 +442,15 @@ namespace DaltaLia.UI.Control
             }
             TextPointer start = GetTextPositionAtOffset(searchRange.Start, offset);
             return new TextRange(start, GetTextPositionAtOffset(start, searchText.Length));
+        }
+
+        /// <summary>
+        /// The template behind a combo entry: the combo lists only the templates with a
+        /// description, in collection order.
+        /// </summary>
+        private Drarodor.Rest.Entity.Template listedTemplate(int comboIndex)
+        {
+            return TemplateCollection.Where(t => t.description != null).ElementAt(comboIndex);
         }
 
         /// <summary>
